@@ -1,5 +1,5 @@
 using SylaTro.Components;
-using SylaTro.Fiscal.SiTefClient;
+using static SylaTro.Fiscal.SiTefClient;
 using SylaTro.Models.Sqlite;
 using SylaTro.Teclados;
 using System;

@@ -7,11 +7,6 @@ namespace SylaTro
         Venda
     }
 
-    public enum LogTipo
-    {
-        Carga
-    }
-
     /// <summary>
     /// The values are explicit, so reordering members keeps each code unchanged.
     /// </summary>

@@ -148,7 +148,7 @@ namespace SylaTro.DAL
 
                     foreach (List<string> grupo in DbUtil_Sqlite.SplitList<string>(comandosInsert, TamanhoLote))
                     {
-                        DbUtil_Sqlite.ExecuteNonQuery(string.Join("\n", grupo), tr: tr, conn: conn);
+                        DbUtil_Sqlite.ExecuteNonQuery(string.Join("\n", grupo), tx: tr, connTx: conn);
                     }
 
                     tr.Commit();
@@ -158,10 +158,10 @@ namespace SylaTro.DAL
 
         private static void ResetTable(string tableName, Microsoft.Data.Sqlite.SqliteConnection conn = null, Microsoft.Data.Sqlite.SqliteTransaction tr = null)
         {
-            DbUtil_Sqlite.ExecuteNonQuery($"DELETE FROM {tableName}", tr: tr, conn: conn);
+            DbUtil_Sqlite.ExecuteNonQuery($"DELETE FROM {tableName}", tx: tr, connTx: conn);
             // Resets the AUTOINCREMENT counter for the table. This has no effect on tables without
             // AUTOINCREMENT.
-            DbUtil_Sqlite.ExecuteNonQuery($"DELETE FROM sqlite_sequence WHERE name = '{tableName}'", tr: tr, conn: conn);
+            DbUtil_Sqlite.ExecuteNonQuery($"DELETE FROM sqlite_sequence WHERE name = '{tableName}'", tx: tr, connTx: conn);
         }
     }
 }
