@@ -624,6 +624,7 @@ namespace SylaTro
             button1.Text = "F9 - Pagamento";
             button1.TextImageRelation = TextImageRelation.ImageBeforeText;
             button1.UseVisualStyleBackColor = false;
+            button1.Click += btnPagamento_Click;
             // 
             // btnVirugla
             // 
@@ -642,6 +643,7 @@ namespace SylaTro
             btnVirugla.TabStop = false;
             btnVirugla.Text = ",";
             btnVirugla.UseVisualStyleBackColor = false;
+            btnVirugla.Click += btnTeclado_Click;
             // 
             // btnQtd
             // 
@@ -660,6 +662,7 @@ namespace SylaTro
             btnQtd.TabStop = false;
             btnQtd.Text = "X";
             btnQtd.UseVisualStyleBackColor = false;
+            btnQtd.Click += btnTeclado_Click;
             // 
             // btnDel
             // 
@@ -678,6 +681,7 @@ namespace SylaTro
             btnDel.TabStop = false;
             btnDel.Text = "DEL";
             btnDel.UseVisualStyleBackColor = false;
+            btnDel.Click += btnDel_Click;
             // 
             // btnEnter
             // 
@@ -696,6 +700,7 @@ namespace SylaTro
             btnEnter.TabStop = false;
             btnEnter.Text = "ENTER";
             btnEnter.UseVisualStyleBackColor = false;
+            btnEnter.Click += btnEnter_Click;
             // 
             // btn0
             // 
@@ -714,6 +719,7 @@ namespace SylaTro
             btn0.TabStop = false;
             btn0.Text = "0";
             btn0.UseVisualStyleBackColor = false;
+            btn0.Click += btnTeclado_Click;
             // 
             // btn3
             // 
@@ -732,6 +738,7 @@ namespace SylaTro
             btn3.TabStop = false;
             btn3.Text = "3";
             btn3.UseVisualStyleBackColor = false;
+            btn3.Click += btnTeclado_Click;
             // 
             // btn2
             // 
@@ -750,6 +757,7 @@ namespace SylaTro
             btn2.TabStop = false;
             btn2.Text = "2";
             btn2.UseVisualStyleBackColor = false;
+            btn2.Click += btnTeclado_Click;
             // 
             // btn1
             // 
@@ -768,6 +776,7 @@ namespace SylaTro
             btn1.TabStop = false;
             btn1.Text = "1";
             btn1.UseVisualStyleBackColor = false;
+            btn1.Click += btnTeclado_Click;
             // 
             // btn6
             // 
@@ -786,6 +795,7 @@ namespace SylaTro
             btn6.TabStop = false;
             btn6.Text = "6";
             btn6.UseVisualStyleBackColor = false;
+            btn6.Click += btnTeclado_Click;
             // 
             // btn5
             // 
@@ -804,6 +814,7 @@ namespace SylaTro
             btn5.TabStop = false;
             btn5.Text = "5";
             btn5.UseVisualStyleBackColor = false;
+            btn5.Click += btnTeclado_Click;
             // 
             // btn4
             // 
@@ -822,6 +833,7 @@ namespace SylaTro
             btn4.TabStop = false;
             btn4.Text = "4";
             btn4.UseVisualStyleBackColor = false;
+            btn4.Click += btnTeclado_Click;
             // 
             // btn9
             // 
@@ -840,6 +852,7 @@ namespace SylaTro
             btn9.TabStop = false;
             btn9.Text = "9";
             btn9.UseVisualStyleBackColor = false;
+            btn9.Click += btnTeclado_Click;
             // 
             // btn8
             // 
@@ -858,6 +871,7 @@ namespace SylaTro
             btn8.TabStop = false;
             btn8.Text = "8";
             btn8.UseVisualStyleBackColor = false;
+            btn8.Click += btnTeclado_Click;
             // 
             // btn7
             // 
@@ -876,6 +890,7 @@ namespace SylaTro
             btn7.TabStop = false;
             btn7.Text = "7";
             btn7.UseVisualStyleBackColor = false;
+            btn7.Click += btnTeclado_Click;
             // 
             // txtQtd
             // 

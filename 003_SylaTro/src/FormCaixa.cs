@@ -1532,7 +1532,7 @@ namespace SylaTro
                     }
                     else if (Program.cfg.ficha == 0)
                     {
-                        ImpressaoNFCE.ImprimirNfce(venda, produtos, pagamentos);
+                        ImpressaoNFCE.ImprimirNfce(venda, GetProdutos(), pagamentos);
                     }
 
                     // Ficha printing does not depend on the fiscal branch. With ficha 1, a
@@ -2696,6 +2696,42 @@ namespace SylaTro
                 AdicionaProduto();
             }
             sw.Stop();
+        }
+
+        /// <summary>
+        /// Keypad digits, comma and X go through txtCodigo_KeyPress as if typed (X is '*').
+        /// </summary>
+        private void btnTeclado_Click(object sender, EventArgs e)
+        {
+            string texto = ((Button)sender).Text;
+            char tecla = texto == "X" ? '*' : texto[0];
+            KeyPressEventArgs args = new KeyPressEventArgs(tecla);
+            txtCodigo_KeyPress(txtCodigo, args);
+            if (!args.Handled)
+            {
+                txtCodigo.SelectedText = tecla.ToString();
+            }
+            txtCodigo.Focus();
+        }
+
+        private void btnDel_Click(object sender, EventArgs e)
+        {
+            if (txtCodigo.Text.Length > 0)
+            {
+                txtCodigo.Text = txtCodigo.Text.Substring(0, txtCodigo.Text.Length - 1);
+                txtCodigo.SelectionStart = txtCodigo.Text.Length;
+            }
+            txtCodigo.Focus();
+        }
+
+        private void btnEnter_Click(object sender, EventArgs e)
+        {
+            AdicionaProduto();
+        }
+
+        private void btnPagamento_Click(object sender, EventArgs e)
+        {
+            ProcessarPagamento();
         }
 
         private void txtCodigo_Leave(object sender, EventArgs e) //manter o foco no textbox
