@@ -2,6 +2,7 @@ using SylaTro.Components;
 using static SylaTro.Fiscal.SiTefClient;
 using SylaTro.Models.Sqlite;
 using SylaTro.Teclados;
+using FormOpcoesTef = SylaTro.Touch.FormTouchOpcoesTef;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -30,15 +31,15 @@ namespace SylaTro
     private Label lblMsg;
     private Label lblCabecalho;
 
-    public FormTef(TSLC005 forma, decimal valor, FiscalData fiscal, int tipo = 0)
+    public FormTef(TSLC005 forma = null, decimal valorPagar = 0, FiscalData fiscal = null, int modo = 1)
     {
       this.InitializeComponent();
       EstiloPdv.Aplicar((Form)this);
       this.forma = forma;
-      this.valor = valor;
+      this.valor = valorPagar;
       this.aprovado = false;
       this.fiscal = fiscal;
-      this.tipo = tipo;
+      this.tipo = modo;
     }
 
     private void FormTef_Shown(object sender, EventArgs e)
