@@ -1,0 +1,18 @@
+using ConfigPdv;
+using SylaTro.Fiscal;
+using SylaTro.Models.Sqlite;
+
+namespace SylaTro
+{
+    // Provisório (montagem do build): os campos globais de src/Program.cs, que os DAL, a impressão
+    // e os diálogos leem, enquanto src/Program.cs ainda está na lista <Compile Remove> por depender
+    // de FormInicializar/StartupContext. Sai do projeto quando src/Program.cs entra no build.
+    static class Program
+    {
+        public static ConfigManager.Config cfg;
+        public static TSC008A empresa;
+        public static SiTefClient tef;
+        public static bool tecladoInicializado = false;
+        public static TSLV010 ultimoCupom;
+    }
+}
