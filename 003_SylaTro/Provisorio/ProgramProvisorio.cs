@@ -9,6 +9,7 @@ namespace SylaTro
     // de FormInicializar/StartupContext. Sai do projeto quando src/Program.cs entra no build.
     static class Program
     {
+        public static FormInicializar formInicializar;
         public static ConfigManager.Config cfg;
         public static TSC008A empresa;
         public static SiTefClient tef;

@@ -87,6 +87,7 @@ namespace SylaTro.Models.Sqlite
                 codbarras = codbar,
                 exclui = "",
                 custo = custo,
+                codemp = Program.cfg.empresa,
                 ncm = ncm,
                 cfop = cfop,
                 cst = cst,
