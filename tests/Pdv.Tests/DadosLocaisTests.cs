@@ -94,6 +94,15 @@ namespace Pdv.Tests
 
             Assert.Empty(VendaDAL.BuscarProdutosTemp());
             Assert.Equal(1, CaixaDAL.BuscarAberturaCaixa().clientes);
+
+            // Cancelamento: a venda é regravada inteira e a conta quitada sai.
+            lida.exclui = "S";
+            VendaDAL.AtualizarVenda(lida);
+            VendaDAL.CancelarVenda(lida);
+            Assert.Equal("S", VendaDAL.BuscarVendaId(venda.id).exclui);
+            Assert.Equal(20m, VendaDAL.BuscarVendaId(venda.id).liquido);
+            Assert.Empty(DbUtil_Sqlite.QueryDapper<TSM003>("SELECT * FROM tsm003 WHERE recbaixa = 'S'"));
+            Assert.Equal(3, VendaDAL.BuscarPrazosFinanceiro(venda.id).Count);
         }
 
         [Fact]
