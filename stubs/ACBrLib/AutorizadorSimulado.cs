@@ -86,7 +86,7 @@ namespace ACBrLib.NFe
             string pasta = Path.Combine(pastaDocs, cnpj, emissao.ToString("yyyyMM"));
             string arquivo = Path.Combine(pasta, chave + "-nfe.xml");
             Directory.CreateDirectory(pasta);
-            proc.Save(arquivo);
+            proc.Save(arquivo, SaveOptions.DisableFormatting);
             Registrar("A", chave, nProt, arquivo);
             autorizada = GeradorXml.Documento(proc);
 

@@ -1,7 +1,6 @@
 // Substituto (stand-in) da ACBrLib: monta a chave de acesso, o XML da NFC-e 4.00 (a partir da NotaFiscal),
 // o QR Code (infNFeSupl) e o evento de cancelamento.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;

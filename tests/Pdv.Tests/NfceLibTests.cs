@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text.RegularExpressions;
+using ACBr.NFCe;
+using ACBrLib.Core.DFe;
+using ACBrLib.Core.NFe;
+using ACBrLib.NFe;
+using SylaTro.Fiscal;
+using Xunit;
+using MX = Mono.Security.X509;
+
+namespace Pdv.Tests
+{
+    /// <summary>
+    /// Emissão pelo NfceLib contra o substituto da ACBrLib, com um certificado autoassinado (CNPJ no CN)
+    /// criado no repositório pessoal do usuário (XDG_CONFIG_HOME numa pasta temporária).
+    /// </summary>
+    [Collection("Pdv")]
+    public class NfceLibTests : IDisposable
+    {
+        private const string Cnpj = "12345678000195";
+        private readonly string xdgAnterior = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        private readonly string razao = "EMPRESA TESTE " + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly MX.X509Certificate certificado;
+
+        public NfceLibTests()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "pdv-testes-certificados"));
+            var chave = new RSACryptoServiceProvider(1024);
+            var gerador = new MX.X509CertificateBuilder(3)
+            {
+                SerialNumber = Guid.NewGuid().ToByteArray(),
+                IssuerName = "CN=" + razao + ":" + Cnpj,
+                SubjectName = "CN=" + razao + ":" + Cnpj,
+                NotBefore = DateTime.Now.AddDays(-1),
+                NotAfter = DateTime.Now.AddYears(1),
+                SubjectPublicKey = chave
+            };
+            certificado = new MX.X509Certificate(gerador.Sign(chave)) { RSA = chave };
+            MX.X509StoreManager.CurrentUser.Personal.Import(certificado);
+        }
+
+        public void Dispose()
+        {
+            MX.X509StoreManager.CurrentUser.Personal.Remove(certificado);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdgAnterior);
+        }
+
+        // Como o FormInicializar: escolhe o certificado listado e grava a configuração
+        private void Configurar()
+        {
+            using (var lib = new NfceLib())
+            {
+                var info = lib.ObterCertificados().Single(c => c.RazaoSocial == razao);
+                Assert.Equal(Cnpj, info.CNPJ);
+                lib.ConfigurarNfce("1", "CSC-TESTE", info.NumeroSerie, 0, "1");
+            }
+        }
+
+        private static int NumeroNovo()
+        {
+            return new Random().Next(1, 999999999);
+        }
+
+        private static string Chave(int numero, int codigo)
+        {
+            using (var lib = new NfceLib())
+            {
+                return lib.GerarChave(35, codigo, 1, numero, DateTime.Now, Cnpj);
+            }
+        }
+
+        private static NotaFiscal Nota(int numero, int codigo)
+        {
+            var nota = new NotaFiscal
+            {
+                Identificacao =
+                {
+                    cUF = 35, cNF = codigo, Serie = "1", nNF = numero, natOp = "Venda de Mercadoria", modelo = ModeloNFe.moNFCe,
+                    dhEmi = DateTime.Now, tpNF = TipoNFe.tnSaida, tpImp = TipoDANFE.tiNFCe, tpAmb = TipoAmbiente.taHomologacao,
+                    tpEmis = TipoEmissao.teNormal, verProc = "teste",
+                },
+                Emitente = { CNPJCPF = Cnpj, xNome = "EMPRESA TESTE", IE = "ISENTO", CRT = CRT.crtSimplesNacional, cMun = 3550308, UF = "SP" },
+                Total = { vProd = 10m, vNF = 10m },
+            };
+            nota.Produtos.Add(new ProdutoNFe { cProd = "1", xProd = "PRODUTO", CFOP = "5102", uCom = "UN", qCom = 1m, vUnCom = 10m, vProd = 10m, ICMS = { CSOSN = CSOSNIcms.csosn102 } });
+            nota.Pagamentos.Add(new PagamentoNFe { tPag = FormaPagamento.fpDinheiro, vPag = 10m });
+            return nota;
+        }
+
+        [Fact]
+        public void NotaEmitidaVoltaAutorizadaComXmlNoDisco()
+        {
+            Configurar();
+            int numero = NumeroNovo();
+            using (var lib = new NfceLib())
+            {
+                var envio = lib.EmitirNfce(Nota(numero, 12345678), 1);
+
+                Assert.Equal(100, envio.Envio.CStat);
+                string chave = Chave(numero, 12345678);
+                string arquivo = envio.Resposta.Replace("\r", "").Split('\n').First(l => l.StartsWith("NomeArq=")).Replace("NomeArq=", "");
+                Assert.Equal(Path.Combine(AppContext.BaseDirectory, "Docs", Cnpj, DateTime.Now.ToString("yyyyMM"), chave + "-nfe.xml"), arquivo);
+                var xml = NfceHelper.ObterQrCodeSeAutorizado(arquivo);
+                Assert.True(xml.Autorizado);
+                Assert.Equal(envio.Envio.NProt, xml.NProt);
+                Assert.Contains(chave + "|2|2|1|", xml.QrCode);
+            }
+        }
+
+        [Fact]
+        public void MesmoNumeroComOutraChaveResponde539EPrimeiraCancelaCom135()
+        {
+            Configurar();
+            int numero = NumeroNovo();
+            using (var lib = new NfceLib())
+            {
+                Assert.Equal(100, lib.EmitirNfce(Nota(numero, 11111111), 1).Envio.CStat);
+            }
+            string primeira = Chave(numero, 11111111);
+
+            using (var lib = new NfceLib())
+            {
+                var envio = lib.EmitirNfce(Nota(numero, 22222222), 2);
+                Assert.Equal(539, envio.Envio.CStat);
+                Assert.Equal(primeira, Regex.Match(envio.Envio.Msg, @"\[chNFe:(\d+)\]").Groups[1].Value);
+
+                var cancelamento = lib.CancelarNfce(primeira, Cnpj, 3);
+                Assert.Equal(135, cancelamento.CStat);
+                Assert.Equal(primeira, cancelamento.chNFe);
+                Assert.False(string.IsNullOrEmpty(cancelamento.nProt));
+                Assert.Contains("<procEventoNFe", cancelamento.XML);
+            }
+        }
+
+        [Fact]
+        public void CancelarChaveNaoAutorizadaERejeitado()
+        {
+            Configurar();
+            using (var lib = new NfceLib())
+            {
+                var cancelamento = lib.CancelarNfce(Chave(NumeroNovo(), 33333333), Cnpj, 1);
+
+                Assert.NotEqual(135, cancelamento.CStat);
+                Assert.Contains("inexistente", cancelamento.XMotivo);
+            }
+        }
+
+        [Fact]
+        public void SemCertificadoDoNumeroDeSerieFalhaComMensagem()
+        {
+            using (var lib = new NfceLib())
+            {
+                lib.ConfigurarNfce("1", "CSC-TESTE", "0BADC0DE", 0, "1");
+
+                var erro = Assert.ThrowsAny<Exception>(() => lib.EmitirNfce(Nota(NumeroNovo(), 44444444), 1));
+                Assert.Contains("Certificado digital não encontrado", erro.Message);
+            }
+        }
+    }
+}
