@@ -64,29 +64,37 @@ namespace Pdv.Tests
         [Fact]
         public void DescontoEmPercentualEEmValor()
         {
+            CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
-            using (FormDesconto frm = new FormDesconto(80m))
+            try
             {
-                frm.Show();
-                TextBox percentual = (TextBox)frm.Controls.Find("txtPercentual", true)[0];
-                TextBox valor = (TextBox)frm.Controls.Find("txtValor", true)[0];
+                using (FormDesconto frm = new FormDesconto(80m))
+                {
+                    frm.Show();
+                    TextBox percentual = (TextBox)frm.Controls.Find("txtPercentual", true)[0];
+                    TextBox valor = (TextBox)frm.Controls.Find("txtValor", true)[0];
 
-                // Leaving each box recomputes the other one.
-                frm.ActiveControl = percentual;
-                percentual.Text = "12,5";
-                frm.ActiveControl = valor;
-                Assert.Equal(12.5m, frm.pordes);
-                Assert.Equal(10m, frm.desconto);
-                Assert.Equal("10,00", valor.Text);
+                    // Leaving each box recomputes the other one.
+                    frm.ActiveControl = percentual;
+                    percentual.Text = "12,5";
+                    frm.ActiveControl = valor;
+                    Assert.Equal(12.5m, frm.pordes);
+                    Assert.Equal(10m, frm.desconto);
+                    Assert.Equal("10,00", valor.Text);
 
-                valor.Text = "20";
-                frm.ActiveControl = percentual;
-                Assert.Equal(20m, frm.desconto);
-                Assert.Equal(25m, frm.pordes);
+                    valor.Text = "20";
+                    frm.ActiveControl = percentual;
+                    Assert.Equal(20m, frm.desconto);
+                    Assert.Equal(25m, frm.pordes);
 
-                ((Button)frm.Controls.Find("btnConfirmar", true)[0]).PerformClick();
-                Assert.True(frm.confirmado);
-                Assert.Equal(20m, frm.desconto);
+                    ((Button)frm.Controls.Find("btnConfirmar", true)[0]).PerformClick();
+                    Assert.True(frm.confirmado);
+                    Assert.Equal(20m, frm.desconto);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
             }
         }
     }
