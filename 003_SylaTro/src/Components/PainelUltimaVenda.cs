@@ -138,16 +138,17 @@ namespace SylaTro.Components
                 TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.SingleLine);
         }
 
-        /// <summary>Ex.: "Última venda 000123: Dinheiro 50,00 · Troco 2,70".</summary>
+        /// <summary>Ex.: "Última venda 000123 · Troco 2,70 · Dinheiro 50,00". O troco vem antes dos
+        /// pagamentos para não ser cortado quando a linha não cabe.</summary>
         private string Descricao()
         {
             string texto = "Última venda" + (string.IsNullOrEmpty(cupom) ? "" : " " + cupom);
-            if (pagamentos.Count > 0)
-                texto += ": " + string.Join(" + ", pagamentos.Select(p => p.descricao + " " + p.valor.ToString("N2")));
             // Change is kept on the last payment as zero or a negative amount.
             decimal troco = pagamentos.Count > 0 ? pagamentos.Last().troco : 0;
             if (troco < 0)
                 texto += " · Troco " + Math.Abs(troco).ToString("N2");
+            if (pagamentos.Count > 0)
+                texto += " · " + string.Join(" + ", pagamentos.Select(p => p.descricao + " " + p.valor.ToString("N2")));
             return texto;
         }
 
