@@ -37,8 +37,8 @@ namespace SylaTro
         }
 
         /// <summary>
-        /// Stops the timer without waiting: a cycle already running ends on its own thread, so
-        /// closing the form never waits for a server timeout.
+        /// Stops the timer and waits at most 2 seconds for a running cycle. A cycle stuck on a
+        /// server timeout ends later on its own thread, so closing the form never hangs.
         /// </summary>
         public void Encerrar()
         {
@@ -48,6 +48,8 @@ namespace SylaTro
                 _timer?.Dispose();
                 _timer = null;
             }
+
+            SpinWait.SpinUntil(() => Volatile.Read(ref _executando) == 0, 2000);
         }
 
         private void Ciclo()
