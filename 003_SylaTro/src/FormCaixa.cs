@@ -105,7 +105,7 @@ namespace SylaTro
         private void InicializarCaixa()
         {
             Text = "CYNENIA - PDV V: 1.0.190";
-            if (Program.cfg.logoPrirorio == 0)
+            if (Program.cfg.logoMcr == 0)
             {
                 logo_prirorio.Visible = false;
             }

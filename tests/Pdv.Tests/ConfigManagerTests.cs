@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Pdv.Tests
 {
+    [Collection("Pdv")]
     public class ConfigManagerTests
     {
         [Fact]
