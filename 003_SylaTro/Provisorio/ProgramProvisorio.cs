@@ -12,6 +12,8 @@ namespace SylaTro
         public static FormInicializar formInicializar;
         public static ConfigManager.Config cfg;
         public static TSC008A empresa;
+        // Em src/Program.cs é StartupContext (um ApplicationContext); ConfirmacaoImpressao lê MainForm.
+        public static System.Windows.Forms.ApplicationContext AppContext;
         public static SiTefClient tef;
         public static bool tecladoInicializado = false;
         public static TSLV010 ultimoCupom;
