@@ -62,6 +62,14 @@ namespace Pdv.Tests
         }
 
         [Fact]
+        public void TelaAbreComIconeDoResx()
+        {
+            // FormConta reads "$this.Icon" through ComponentResourceManager(typeof(FormConta)).
+            using (FormConta frm = new FormConta())
+                Assert.Equal(new Size(16, 16), frm.Icon.Size);
+        }
+
+        [Fact]
         public void DescontoEmPercentualEEmValor()
         {
             CultureInfo cultura = Thread.CurrentThread.CurrentCulture;
