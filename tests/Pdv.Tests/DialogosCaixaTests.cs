@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using SylaTro;
+using SylaTro.DAL;
+using SylaTro.Models.Sqlite;
+using Xunit;
+
+namespace Pdv.Tests
+{
+    [Collection("Pdv")]
+    public class DialogosCaixaTests
+    {
+        private static T Controle<T>(Form frm, string nome) where T : Control => (T)frm.Controls.Find(nome, true)[0];
+
+        private static void Clicar(Form frm, string botao) => Controle<Button>(frm, botao).PerformClick();
+
+        /// <summary>
+        /// Operador 3 (senha 123) com o direito do menu de cada tipo dado, e as formas dinheiro e cartão.
+        /// </summary>
+        private static void Cadastrar(params TipoLiberacao[] direitos)
+        {
+            BancoLocal.Recriar();
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC005 { id = 1, descricao = "DINHEIRO", rapida = 1 }.InsertImport());
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC005 { id = 2, descricao = "CARTAO", rapida = 1 }.InsertImport());
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC004 { id = 3, nome = "OPERADOR", senha = "123" }.InsertImport());
+            long seq = 1;
+            foreach (var tipo in direitos)
+                DbUtil_Sqlite.ExecuteNonQuery(new ACUSUARIOS { id = seq++, codusu = 3, codmenu = ((int)tipo).ToString("0000"), acesso = 1, empresa = 1 }.InsertImport());
+        }
+
+        private static TSLC004 Liberar(TipoLiberacao tipo)
+        {
+            using (FormLiberacao frm = new FormLiberacao(tipo))
+            {
+                frm.Show();
+                Controle<TextBox>(frm, "txtUsuario").Text = "3";
+                Controle<TextBox>(frm, "txtSenha").Text = "123";
+                Clicar(frm, "btnConfirmar");
+                Assert.True(frm.autenticado);
+                return frm.usuario;
+            }
+        }
+
+        private static decimal Dinheiro(TSM005 caixa) => CaixaDAL.TotaisCaixa(caixa).Single(t => t.codigo == 1).total;
+
+        [Fact]
+        public void AberturaSuplementoSangriaEFechamentoPelosDialogos()
+        {
+            Cadastrar(TipoLiberacao.Abertura, TipoLiberacao.Suplemento, TipoLiberacao.Sangria);
+
+            TSLC004 usuario = Liberar(TipoLiberacao.Abertura);
+            Assert.Equal("OPERADOR", usuario.nome);
+            using (FormAbertura frm = new FormAbertura(usuario))
+            {
+                frm.Show();
+                // A máscara enche da direita: 10000 vira 100,00.
+                Controle<TextBox>(frm, "txtValor").Text = "10000";
+                Clicar(frm, "btnConfirmar");
+            }
+            TSM005 caixa = CaixaDAL.BuscarAberturaCaixa();
+            Assert.Equal(100m, Dinheiro(caixa));
+
+            using (FormSuplemento frm = new FormSuplemento(caixa, Liberar(TipoLiberacao.Suplemento), "TROCO"))
+            {
+                frm.Show();
+                Controle<TextBox>(frm, "txtValor").Text = "5000";
+                Clicar(frm, "btnConfirmar");
+            }
+            Assert.Equal(150m, Dinheiro(caixa));
+
+            using (FormSangria frm = new FormSangria(caixa, Liberar(TipoLiberacao.Sangria), "", null))
+            {
+                frm.Show();
+                Controle<TextBox>(frm, "txtValor1").Text = "3000";
+                Clicar(frm, "btnConfirmar");
+            }
+            Assert.Equal(120m, Dinheiro(caixa));
+            // Só a forma com valor entra na sangria (na saída do caixa e na entrada da conta).
+            var detalhes = DbUtil_Sqlite.QueryDapper<TSM002D>("SELECT * FROM tsm002d WHERE tipo = 2");
+            Assert.Equal(new long[] { 1, 1 }, detalhes.Select(d => d.codigo));
+            Assert.All(detalhes, d => Assert.Equal(30m, d.valor));
+        }
+
+        [Fact]
+        public void SenhaErradaOuSemDireitoRecusada()
+        {
+            Cadastrar(TipoLiberacao.Abertura);
+            TSLC004 usuario;
+
+            Assert.Equal("Usuário ou senha inválidos", FormLiberacao.Verificar("3", "321", TipoLiberacao.Abertura, out usuario));
+            Assert.Null(usuario);
+            Assert.Equal("Usuário ou senha inválidos", FormLiberacao.Verificar("9", "123", TipoLiberacao.Abertura, out usuario));
+            Assert.Equal("Usuário sem permissão para Sangria", FormLiberacao.Verificar("3", "123", TipoLiberacao.Sangria, out usuario));
+            Assert.Null(usuario);
+            Assert.Null(FormLiberacao.Verificar("3", "123", TipoLiberacao.Abertura, out usuario));
+            Assert.Equal(3, usuario.id);
+        }
+
+        [Fact]
+        public void ItemCanceladoFicaNaListaMarcado()
+        {
+            var produtos = Enumerable.Range(1, 3).Select(i => new TSLV011 { id = i, descricao = "ITEM " + i, quant = 1, unit = i, total = i }).ToList();
+            using (FormCancelamento frm = new FormCancelamento(produtos, 7))
+            {
+                frm.Show();
+                Controle<TextBox>(frm, "txtItem").Text = "2";
+                Clicar(frm, "btnCancelarItem");
+
+                Assert.Same(produtos, frm.produtos);
+                Assert.Equal(3, produtos.Count);
+                Assert.Equal(new[] { "", "S", "" }, produtos.Select(p => p.exclui));
+                Assert.Equal(7, produtos[1].usuexclu);
+                Assert.Equal(2, Controle<DataGridView>(frm, "dtProdutos").Rows.Count);
+
+                // Sem número digitado cancela a linha selecionada (a última); sem itens, fecha.
+                Clicar(frm, "btnCancelarItem");
+                Assert.Equal("S", produtos[2].exclui);
+                Clicar(frm, "btnCancelarItem");
+                Assert.True(produtos.All(p => p.exclui == "S"));
+                Assert.True(frm.IsDisposed);
+            }
+        }
+    }
+}
