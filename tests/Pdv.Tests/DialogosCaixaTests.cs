@@ -1,5 +1,7 @@
-using System.Collections.Generic;
+using System;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using SylaTro;
 using SylaTro.DAL;
@@ -47,7 +49,7 @@ namespace Pdv.Tests
         [Fact]
         public void AberturaSuplementoSangriaEFechamentoPelosDialogos()
         {
-            Cadastrar(TipoLiberacao.Abertura, TipoLiberacao.Suplemento, TipoLiberacao.Sangria);
+            Cadastrar(TipoLiberacao.Abertura, TipoLiberacao.Suplemento, TipoLiberacao.Sangria, TipoLiberacao.Fechamento);
 
             TSLC004 usuario = Liberar(TipoLiberacao.Abertura);
             Assert.Equal("OPERADOR", usuario.nome);
@@ -80,6 +82,24 @@ namespace Pdv.Tests
             var detalhes = DbUtil_Sqlite.QueryDapper<TSM002D>("SELECT * FROM tsm002d WHERE tipo = 2");
             Assert.Equal(new long[] { 1, 1 }, detalhes.Select(d => d.codigo));
             Assert.All(detalhes, d => Assert.Equal(30m, d.valor));
+
+            // Fechamento com os totais esperados à vista; o relatório sai na impressora.
+            Program.cfg.totalFechamento = 1;
+            Program.cfg.impressora = "fechamento-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (FormFechamento frm = new FormFechamento(caixa, Liberar(TipoLiberacao.Fechamento), null))
+            {
+                frm.Show();
+                Assert.Contains(Controle<Panel>(frm, "pnlValores").Controls.OfType<Label>(), l => l.Text == 120m.ToString("N2"));
+                Controle<TextBox>(frm, "txtValor1").Text = "11000";
+                Clicar(frm, "btnConfirmar");
+            }
+            Assert.Null(CaixaDAL.BuscarAberturaCaixa());
+            long idFechamento = CaixaDAL.BuscarMovimentoFechamento(caixa.id).id;
+            Assert.Equal(new[] { 110m, 0m }, CaixaDAL.BuscarValoresConferidos(idFechamento).Select(t => t.valor));
+            string spool = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "spool");
+            string relatorio = Encoding.GetEncoding(850).GetString(File.ReadAllBytes(Directory.GetFiles(spool, Program.cfg.impressora + "_*.prn").Single()));
+            Assert.Contains("FECHAMENTO DE CAIXA\n", relatorio);
+            Assert.Contains("Valor Fechamento..:" + 110m.ToString("N2").PadLeft(29), relatorio);
         }
 
         [Fact]
