@@ -46,6 +46,13 @@ namespace SylaTro
         private void FormCancelamento_Load(object sender, EventArgs e)
         {
             EstiloPdv.EstilizarGrade(dtProdutos);
+            dtProdutos.ColumnHeadersDefaultCellStyle.Font = new Font("Segoe UI", 11F, FontStyle.Bold);
+            dtProdutos.DefaultCellStyle.Font = new Font("Segoe UI", 11F);
+            // Indexes follow the AddRange order: nitem, codigo, descricao, qtd, preco, total.
+            dtProdutos.Columns[0].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            dtProdutos.Columns[3].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+            dtProdutos.Columns[4].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+            dtProdutos.Columns[5].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
             CarregarProdutos();
         }
 

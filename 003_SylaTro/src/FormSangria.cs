@@ -67,10 +67,11 @@ namespace SylaTro
             {
                 painel.Controls.Add(new Label
                 {
+                    AutoEllipsis = true,
                     AutoSize = false,
-                    Font = new Font("Segoe UI", 12F, FontStyle.Bold),
+                    Font = new Font("Segoe UI", 12F, FontStyle.Bold, GraphicsUnit.Point, 0),
                     Location = new Point(0, y + 5),
-                    Size = new Size(mostrarTotal ? 150 : 250, 25),
+                    Size = new Size(mostrarTotal ? 160 : 250, 25),
                     Text = total.descricao
                 });
                 if (mostrarTotal)
@@ -78,9 +79,9 @@ namespace SylaTro
                     painel.Controls.Add(new Label
                     {
                         AutoSize = false,
-                        Font = new Font("Segoe UI", 12F),
-                        Location = new Point(150, y + 5),
-                        Size = new Size(100, 25),
+                        Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, 0),
+                        Location = new Point(160, y + 5),
+                        Size = new Size(90, 25),
                         Text = total.total.ToString("N2"),
                         TextAlign = ContentAlignment.MiddleRight
                     });
@@ -88,7 +89,7 @@ namespace SylaTro
                 TextBox txt = new TextBox
                 {
                     BorderStyle = BorderStyle.FixedSingle,
-                    Font = new Font("Segoe UI", 14.25F),
+                    Font = new Font("Segoe UI", 14.25F, FontStyle.Regular, GraphicsUnit.Point, 0),
                     Location = new Point(260, y),
                     Name = "txtValor" + total.codigo,
                     Size = new Size(150, 33),
