@@ -34,11 +34,111 @@ namespace Pdv.Tests
 
         private static void Servidor(string sql) => DbUtil_Mysql.ExecuteNonQuery(sql);
 
+        private static void Local(SqliteEntity linha) => DbUtil_Sqlite.ExecuteNonQuery(linha.InsertImport());
+
+        /// <summary>
+        /// Texto no campo de valor do FormPagamentos seguido de Enter.
+        /// </summary>
+        private static void Digitar(FormPagamentos f, string texto)
+        {
+            var txtValor = Controle<TextBox>(f, "txtValor");
+            txtValor.Text = texto;
+            Tecla(f, "txtValor_KeyDown", txtValor, Keys.Return);
+        }
+
+        [Fact]
+        public void DinheiroAcimaDoTotalGuardaTrocoEValorInvalidoERecusado()
+        {
+            BancoLocal.Recriar();
+            Local(new TSLC005 { id = 1, descricao = "DINHEIRO", rapida = 1 });
+
+            using (var frm = new FormPagamentos(50m, 0m, 50m))
+            using (var roteiro = new Roteiro())
+            {
+                // Código da forma, depois o valor: zero é recusado com aviso e 70,00 paga 50,00.
+                roteiro.Quando<FormPagamentos>(f => Digitar(f, "1"))
+                    .Quando<FormPagamentos>(f => Digitar(f, "0"))
+                    .QuandoMensagem()
+                    .Quando<FormPagamentos>(f => Digitar(f, "70"));
+                frm.ShowDialog();
+                roteiro.Concluir();
+
+                var pagamento = frm.pagamentos.Single();
+                Assert.Equal(new object[] { "DINHEIRO", 70m, -20m }, new object[] { pagamento.descricao, pagamento.valor, pagamento.troco });
+                Assert.False(frm.aprazo);
+            }
+        }
+
+        [Fact]
+        public void VendaAPrazoAcimaDoLimitePedeLiberacaoEGravaParcelas()
+        {
+            BancoLocal.Recriar();
+            Local(new TSLC005 { id = 4, descricao = "PRAZO 30/60", rapida = 1, prazo = 1, parcelas = 2, ndia1 = 30, ndias = 30 });
+            Local(new TSLC001 { id = 9101, clinom = "CLIENTE PRAZO", limite = 100m, bloqueio = "N" });
+            Local(new TSLC001 { id = 9102, clinom = "CLIENTE BLOQUEADO", limite = 1000m, bloqueio = "S" });
+            Local(new TSLC004 { id = 9, nome = "GERENTE", senha = "123" });
+            Local(new ACUSUARIOS { id = 1, codusu = 9, codmenu = "0840", acesso = 1, empresa = 1 });
+            Local(new TSLC003 { id = 7, codbar = "0000000000000789", descpro = "CAIXA DE BOMBOM", preco1 = 10m });
+            // 80,00 já em aberto no servidor: com a venda de 50,00 passa do limite de 100,00.
+            Servidor("DELETE FROM tsm003 WHERE reccli IN (9101, 9102)");
+            Servidor("INSERT INTO tsm003 (reccod, reccli, recemiss, recvalor) VALUES ('0000001/1', 9101, CURDATE(), 80)");
+
+            using (var frm = new FormPagamentos(50m, 0m, 50m))
+            using (var roteiro = new Roteiro())
+            {
+                Action<FormBuscaCliente, string> escolher = (f, nome) =>
+                {
+                    var txtValor = Controle<TextBox>(f, "txtValor");
+                    txtValor.Text = nome;
+                    Tecla(f, "txtValor_KeyDown", txtValor, Keys.Return);
+                    Tecla(f, "dtClientes_KeyDown", Controle<DataGridView>(f, "dtClientes"), Keys.Return);
+                };
+                // O cliente bloqueado é recusado e a forma a prazo fica sem efeito.
+                roteiro.Quando<FormPagamentos>(f => Digitar(f, "4"))
+                    .Quando<FormBuscaCliente>(f => escolher(f, "BLOQUEADO"))
+                    .QuandoMensagem()
+                    .Quando<FormPagamentos>(f => Digitar(f, "4"))
+                    .Quando<FormBuscaCliente>(f => escolher(f, "CLIENTE PRAZO"))
+                    .Quando<FormPrazo>(f =>
+                    {
+                        Controle<TextBox>(f, "txtComprador").Text = "JOAO";
+                        Clicar(f, "btnConfirmar");
+                    })
+                    // Sem a liberação a venda não é aprovada; com ela, sim.
+                    .Quando<FormLiberacao>(f => Clicar(f, "btnCancelar"))
+                    .Quando<FormPrazo>(f => Clicar(f, "btnConfirmar"))
+                    .Quando<FormLiberacao>(f =>
+                    {
+                        Controle<TextBox>(f, "txtUsuario").Text = "9";
+                        Controle<TextBox>(f, "txtSenha").Text = "123";
+                        Clicar(f, "btnConfirmar");
+                    });
+                frm.ShowDialog();
+                roteiro.Concluir();
+
+                Assert.True(frm.aprazo);
+                var pagamento = frm.pagamentos.Single();
+                Assert.Equal(new object[] { 9101L, "JOAO", 50m, 1, 2 },
+                    new object[] { pagamento.codcliprazo, pagamento.comprador, pagamento.valor, pagamento.prazo, pagamento.parcelas });
+
+                // A venda gravada como no FormCaixa gera as duas parcelas do cliente, a 30 e 60 dias.
+                var caixa = CaixaDAL.AberturaCaixa(new TSLC004 { id = 3, nome = "OPERADOR" }, 0m);
+                var venda = VendaDAL.CriarVenda(
+                    new TSLV010 { cupom = "000001", empresa = 1, seqcx = caixa.id, codcli = 9101, bruto = 50m, liquido = 50m },
+                    new List<TSLV011> { ProdutoDAL.BuscarProdutoId(7).ProdutoVenda(5) },
+                    frm.pagamentos);
+                var parcelas = VendaDAL.BuscarPrazosFinanceiro(venda.id).OrderBy(p => p.recvenci).ToList();
+                Assert.Equal(new[] { 25m, 25m }, parcelas.Select(p => p.recvalor));
+                Assert.All(parcelas, p => Assert.Equal(9101L, p.reccli));
+                Assert.Equal(new[] { DateTime.Today.AddDays(30), DateTime.Today.AddDays(60) }, parcelas.Select(p => p.recvenci.Value.Date));
+            }
+        }
+
         [Fact]
         public void ProdutoAdicionadoNaComandaETransferidoParaOutra()
         {
             BancoLocal.Recriar();
-            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003 { id = 9101, codbar = "0000000000009101", descpro = "REFRIGERANTE LATA", preco1 = 6.5m }.InsertImport());
+            Local(new TSLC003 { id = 9101, codbar = "0000000000009101", descpro = "REFRIGERANTE LATA", preco1 = 6.5m });
             Servidor("DELETE FROM tscom02 WHERE seqcom01 IN (9101, 9102, 9103)");
             Servidor("REPLACE INTO tslc003 (codigo, codbar, descpro) VALUES (9101, '0000000000009101', 'REFRIGERANTE LATA')");
 
@@ -109,6 +209,8 @@ namespace Pdv.Tests
         private readonly Queue<KeyValuePair<Func<Form, bool>, Action<Form>>> passos = new Queue<KeyValuePair<Func<Form, bool>, Action<Form>>>();
         private readonly Timer timer = new Timer { Interval = 50 };
         private Exception erro;
+        // Passo postado que ainda não começou: o próximo espera por ele.
+        private bool postado;
         private DateTime limite = DateTime.Now.AddSeconds(60);
 
         public Roteiro()
@@ -145,11 +247,13 @@ namespace Pdv.Tests
                 topo.Close();
                 return;
             }
-            if (passos.Count == 0 || !topo.Visible || !passos.Peek().Key(topo))
+            if (postado || passos.Count == 0 || !topo.Visible || !passos.Peek().Key(topo))
                 return;
             var acao = passos.Dequeue().Value;
+            postado = true;
             topo.BeginInvoke(new Action(() =>
             {
+                postado = false;
                 try
                 {
                     acao(topo);
