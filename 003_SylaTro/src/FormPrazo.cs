@@ -79,7 +79,7 @@ namespace SylaTro
             if (escolhido == null)
                 return;
 
-            if (escolhido.bloqueio.Trim().ToUpper() == "S")
+            if ((escolhido.bloqueio ?? "").Trim().ToUpper() == "S")
             {
                 MessageBox.Show("Cliente bloqueado para venda a prazo", "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
