@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using SylaTro;
 using SylaTro.DAL;
@@ -132,6 +134,52 @@ namespace Pdv.Tests
                 Assert.All(parcelas, p => Assert.Equal(9101L, p.reccli));
                 Assert.Equal(new[] { DateTime.Today.AddDays(30), DateTime.Today.AddDays(60) }, parcelas.Select(p => p.recvenci.Value.Date));
             }
+        }
+
+        [Fact]
+        public void RecebimentoDaContaBaixaNoServidorEImprimeComprovante()
+        {
+            BancoLocal.Recriar();
+            Program.cfg.impressora = "recebimento-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Program.empresa = new TSC008A { empnom = "MERCADO MODELO", empcidade = "CURITIBA" };
+            Local(new TSLC005 { id = 1, descricao = "DINHEIRO", rapida = 1 });
+            var caixa = CaixaDAL.AberturaCaixa(new TSLC004 { id = 3, nome = "OPERADOR" }, 0m);
+            caixa.idexportado = 77;
+            DbUtil_Sqlite.ExecuteNonQuery("UPDATE tsm005 SET idexportado = 77");
+            var cliente = new TSLC001 { id = 9103, clinom = "CLIENTE RECEBIMENTO" };
+            // Uma conta em aberto e uma já baixada, que não aparece.
+            Servidor("DELETE FROM tsm003 WHERE reccli = 9103");
+            Servidor("INSERT INTO tsm003 (reccod, reccli, recemiss, recvalor, recbaixa) VALUES ('0000002/2', 9103, CURDATE(), 30, 'S')");
+            long recseq = DbUtil_Mysql.ExecuteInsert("INSERT INTO tsm003 (reccod, reccli, recemiss, recvalor) VALUES ('0000002/1', 9103, '2026-03-10', 80)");
+
+            using (var frm = new FormBaixaConta(cliente))
+            using (var roteiro = new Roteiro())
+            {
+                roteiro.Quando<FormBaixaConta>(f =>
+                {
+                    var contas = Controle<DataGridView>(f, "dtContas");
+                    Assert.Equal("0000002/1", contas.Rows.Cast<DataGridViewRow>().Single().Cells[1].Value);
+                    contas.Rows[0].Cells[0].Value = true;
+                    Clicar(f, "btnReceber");
+                })
+                    .Quando<FormPagamentos>(f => Digitar(f, "1"))
+                    .Quando<FormPagamentos>(f => Digitar(f, "80"));
+                frm.ShowDialog();
+                roteiro.Concluir();
+            }
+
+            // Baixada no servidor, com o movimento do caixa e o pagamento, e o comprovante impresso.
+            Assert.Equal(0m, ClienteDAL.BuscarContaClienteServidor(9103));
+            Assert.Equal("S80.00", DbUtil_Mysql.ExecuteScalar<string>($"SELECT CONCAT(recbaixa, recvalpag) FROM tsm003 WHERE recseq = {recseq}"));
+            long seq002a = DbUtil_Mysql.ExecuteScalar<long>($"SELECT seqbx FROM tsm002b WHERE recseq = {recseq}");
+            Assert.Equal("77 80.00", DbUtil_Mysql.ExecuteScalar<string>($"SELECT CONCAT(seqcx, ' ', vlr) FROM tsm002a WHERE contseq = {seq002a}"));
+            Assert.Equal("DINHEIRO", DbUtil_Mysql.ExecuteScalar<string>($"SELECT descricao FROM tsm003b WHERE seq002a = {seq002a}"));
+            Assert.Equal(seq002a, DbUtil_Sqlite.ExecuteScalar<long>("SELECT idexportado FROM tsm002a WHERE complement = 'PAGAMENTO'"));
+            string pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "spool");
+            string comprovante = Encoding.GetEncoding(850).GetString(File.ReadAllBytes(Directory.GetFiles(pasta, Program.cfg.impressora + "_*.prn").Single()));
+            Assert.Contains("CLIENTE RECEBIMENTO\n", comprovante);
+            Assert.Contains("A Quantia de " + 80m.ToString("C2"), comprovante);
+            Assert.Contains("0000002/1  10/03/2026\n", comprovante);
         }
 
         [Fact]
