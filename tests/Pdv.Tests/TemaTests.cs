@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ConfigPdv;
@@ -103,6 +104,41 @@ namespace Pdv.Tests
             finally
             {
                 Thread.CurrentThread.CurrentCulture = cultura;
+            }
+        }
+
+        [Fact]
+        public void CpfComTamanhoInvalidoRecusado()
+        {
+            using (FormCpf frm = new FormCpf())
+            using (System.Windows.Forms.Timer fechaAviso = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                // The warning is a modal MessageBox: the timer closes it and records its text.
+                string aviso = null;
+                fechaAviso.Tick += (s, e) =>
+                {
+                    foreach (Form aberto in Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        // Only this thread's forms: other test classes may have windows open.
+                        if (aberto == frm || aberto.InvokeRequired) continue;
+                        aviso = aberto.Text;
+                        aberto.Close();
+                    }
+                };
+                fechaAviso.Start();
+                frm.Show();
+                MaskedTextBox campo = (MaskedTextBox)frm.Controls.Find("txtValor", true)[0];
+                Button confirmar = (Button)frm.Controls.Find("btnConfimar", true)[0];
+
+                campo.Text = "1234567";
+                confirmar.PerformClick();
+                Assert.Equal("Aviso", aviso);
+                Assert.Equal("", frm.valor);
+                Assert.True(frm.Visible);
+
+                campo.Text = "52998224725";
+                confirmar.PerformClick();
+                Assert.Equal("52998224725", frm.valor);
             }
         }
     }
