@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using ACBr.NFCe;
 using ACBrLib.Core.DFe;
@@ -9,7 +8,6 @@ using ACBrLib.Core.NFe;
 using ACBrLib.NFe;
 using SylaTro.Fiscal;
 using Xunit;
-using MX = Mono.Security.X509;
 
 namespace Pdv.Tests
 {
@@ -20,43 +18,17 @@ namespace Pdv.Tests
     [Collection("Pdv")]
     public class NfceLibTests : IDisposable
     {
-        private const string Cnpj = "12345678000195";
-        private readonly string xdgAnterior = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-        private readonly string razao = "EMPRESA TESTE " + Guid.NewGuid().ToString("N").Substring(0, 8);
-        private readonly MX.X509Certificate certificado;
-
-        public NfceLibTests()
-        {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "pdv-testes-certificados"));
-            var chave = new RSACryptoServiceProvider(1024);
-            var gerador = new MX.X509CertificateBuilder(3)
-            {
-                SerialNumber = Guid.NewGuid().ToByteArray(),
-                IssuerName = "CN=" + razao + ":" + Cnpj,
-                SubjectName = "CN=" + razao + ":" + Cnpj,
-                NotBefore = DateTime.Now.AddDays(-1),
-                NotAfter = DateTime.Now.AddYears(1),
-                SubjectPublicKey = chave
-            };
-            certificado = new MX.X509Certificate(gerador.Sign(chave)) { RSA = chave };
-            MX.X509StoreManager.CurrentUser.Personal.Import(certificado);
-        }
+        private const string Cnpj = CertificadoTeste.Cnpj;
+        private readonly CertificadoTeste certificado = new CertificadoTeste();
 
         public void Dispose()
         {
-            MX.X509StoreManager.CurrentUser.Personal.Remove(certificado);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdgAnterior);
+            certificado.Dispose();
         }
 
-        // Como o FormInicializar: escolhe o certificado listado e grava a configuração
         private void Configurar()
         {
-            using (var lib = new NfceLib())
-            {
-                var info = lib.ObterCertificados().Single(c => c.RazaoSocial == razao);
-                Assert.Equal(Cnpj, info.CNPJ);
-                lib.ConfigurarNfce("1", "CSC-TESTE", info.NumeroSerie, 0, "1");
-            }
+            Assert.Equal(Cnpj, certificado.Configurar("1").CNPJ);
         }
 
         private static int NumeroNovo()

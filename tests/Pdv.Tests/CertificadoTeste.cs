@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using ACBr.NFCe;
+using ACBrLib.Core.DFe;
+using MX = Mono.Security.X509;
+
+namespace Pdv.Tests
+{
+    /// <summary>
+    /// Certificado autoassinado (CN "RAZÃO:CNPJ") criado no repositório pessoal do usuário, com
+    /// XDG_CONFIG_HOME numa pasta temporária enquanto existe (CertificateRequest não existe no Mono).
+    /// </summary>
+    internal sealed class CertificadoTeste : IDisposable
+    {
+        public const string Cnpj = "12345678000195";
+        public readonly string Razao = "EMPRESA TESTE " + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string xdgAnterior = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        private readonly MX.X509Certificate certificado;
+
+        public CertificadoTeste()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "pdv-testes-certificados"));
+            var chave = new RSACryptoServiceProvider(1024);
+            var gerador = new MX.X509CertificateBuilder(3)
+            {
+                SerialNumber = Guid.NewGuid().ToByteArray(),
+                IssuerName = "CN=" + Razao + ":" + Cnpj,
+                SubjectName = "CN=" + Razao + ":" + Cnpj,
+                NotBefore = DateTime.Now.AddDays(-1),
+                NotAfter = DateTime.Now.AddYears(1),
+                SubjectPublicKey = chave
+            };
+            certificado = new MX.X509Certificate(gerador.Sign(chave)) { RSA = chave };
+            MX.X509StoreManager.CurrentUser.Personal.Import(certificado);
+        }
+
+        /// <summary>
+        /// Como o FormInicializar: escolhe o certificado listado e grava a configuração da NFC-e.
+        /// </summary>
+        public InfoCertificado Configurar(string ambiente)
+        {
+            using (var lib = new NfceLib())
+            {
+                var info = lib.ObterCertificados().Single(c => c.RazaoSocial == Razao);
+                lib.ConfigurarNfce("1", "CSC-TESTE", info.NumeroSerie, 0, ambiente);
+                return info;
+            }
+        }
+
+        public void Dispose()
+        {
+            MX.X509StoreManager.CurrentUser.Personal.Remove(certificado);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdgAnterior);
+        }
+    }
+}

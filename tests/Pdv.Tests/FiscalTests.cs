@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ConfigPdv;
+using SylaTro;
+using SylaTro.DAL;
+using SylaTro.Fiscal;
+using SylaTro.Models.Sqlite;
+using Xunit;
+
+namespace Pdv.Tests
+{
+    /// <summary>
+    /// NFC-e da venda pelo NFCeManager contra o substituto da ACBrLib (homologação), com o certificado
+    /// de CertificadoTeste e a numeração começando num número ainda não usado no substituto.
+    /// </summary>
+    [Collection("Pdv")]
+    public class FiscalTests : IDisposable
+    {
+        private static readonly Type Programa = typeof(Log).Assembly.GetType("SylaTro.Program");
+        private readonly CertificadoTeste certificado;
+        private readonly int numeroInicial = new Random().Next(1, 999000000);
+
+        public FiscalTests()
+        {
+            BancoLocal.Recriar();
+            ((ConfigManager.Config)Programa.GetField("cfg").GetValue(null)).ambientefiscal = 1;
+            Programa.GetField("empresa").SetValue(null, new TSC008A
+            {
+                id = 1, empcnpj = CertificadoTeste.Cnpj, empnom = "EMPRESA TESTE", empie = "ISENTO", crt = "1", coduf = "35",
+                codmun = "3550308", empcidade = "SAO PAULO", empest = "SP", empend = "RUA A", empnum = "1", empbai = "CENTRO", empcep = "01001000"
+            });
+            certificado = new CertificadoTeste();
+            certificado.Configurar("1");
+
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003
+            {
+                id = 7, codbar = "0000000000000789", descpro = "COPO D'AGUA", preco1 = 10m, uni = "UN", ncm = "22011000", cfop = "5102",
+                cst = "0102", tppis = "07", tpcofinss = "07", cstcbs = "000", cclasstrib = "000001"
+            }.InsertImport());
+            var numeracao = NfceDAL.BuscarNumeracao();
+            numeracao.numero = numeroInicial;
+            NfceDAL.AlterarNumeracao(numeracao);
+        }
+
+        public void Dispose()
+        {
+            certificado.Dispose();
+        }
+
+        // Venda fiscal de 2 x 10,00 em dinheiro, gravada como o FormCaixa.RegistrarVenda
+        private static TSLV010 Venda()
+        {
+            var item = ProdutoDAL.BuscarProdutoCodbar("789").ProdutoVenda(2);
+            return VendaDAL.CriarVenda(new TSLV010 { empresa = 1, bruto = 20m, liquido = 20m, fiscal = 1, nfce = 1 },
+                new List<TSLV011> { item },
+                new List<TSLV010B> { new TSLV010B { codigo = 1, descricao = "DINHEIRO", valor = 20m } });
+        }
+
+        [Fact]
+        public void VendaFiscalEAutorizadaComAChaveCalculadaEXmlNoDisco()
+        {
+            var venda = NFCeManager.EmitirNfce(Venda());
+
+            Assert.Equal(1, venda.autorizado);
+            var gravada = VendaDAL.BuscarVendaId(venda.id);
+            Assert.Equal(numeroInicial.ToString().PadLeft(6, '0'), gravada.cupom);
+            // A chave que o NFCeManager montou é a do XML que o autorizador gravou.
+            Assert.Equal(NfceDAL.BuscarChavesVenda(venda.id)[0].chave, gravada.chave);
+            Assert.StartsWith("35" + DateTime.Now.ToString("yyMM") + CertificadoTeste.Cnpj + "65001" + numeroInicial.ToString("000000000") + "1", gravada.chave);
+            Assert.Equal(Path.Combine(AppContext.BaseDirectory, "Docs", CertificadoTeste.Cnpj, DateTime.Now.ToString("yyyyMM"), gravada.chave + "-nfe.xml"), gravada.arqxml);
+            var xml = NfceHelper.ObterQrCodeSeAutorizado(gravada.arqxml);
+            Assert.True(xml.Autorizado);
+            Assert.Equal(xml.NProt, gravada.protfiscal);
+            Assert.Equal(xml.QrCode, gravada.qrcode);
+            Assert.Contains(gravada.chave, gravada.qrcode);
+            Assert.Equal(numeroInicial + 1, NfceDAL.BuscarNumeracao().numero);
+        }
+
+        [Fact]
+        public void NumeroJaUsadoERecuperadoPelo539()
+        {
+            // A primeira venda foi autorizada, mas o caixa não gravou o retorno nem avançou a numeração.
+            var primeira = NFCeManager.EmitirNfce(Venda());
+            string chave = primeira.chave;
+            primeira.autorizado = 2;
+            primeira.chave = primeira.cupom = primeira.protfiscal = primeira.qrcode = primeira.arqxml = "";
+            VendaDAL.AtualizarVenda(primeira);
+            var numeracao = NfceDAL.BuscarNumeracao();
+            numeracao.numero = numeroInicial;
+            NfceDAL.AlterarNumeracao(numeracao);
+
+            var segunda = NFCeManager.EmitirNfce(Venda());
+
+            // A dona da chave volta autorizada pelo XML em Docs, e a nova vai com o número seguinte.
+            var recuperada = VendaDAL.BuscarVendaId(primeira.id);
+            Assert.Equal(1, recuperada.autorizado);
+            Assert.Equal(chave, recuperada.chave);
+            Assert.Equal(numeroInicial.ToString().PadLeft(6, '0'), recuperada.cupom);
+            Assert.False(string.IsNullOrEmpty(recuperada.qrcode));
+            Assert.Equal(1, segunda.autorizado);
+            Assert.Equal((numeroInicial + 1).ToString().PadLeft(6, '0'), VendaDAL.BuscarVendaId(segunda.id).cupom);
+            Assert.Equal(numeroInicial + 2, NfceDAL.BuscarNumeracao().numero);
+        }
+
+        [Fact]
+        public void VendaAutorizadaECancelada()
+        {
+            var venda = NFCeManager.EmitirNfce(Venda());
+
+            var cancelamento = NFCeManager.CancelarNfce(venda);
+
+            Assert.Equal(135, cancelamento.CStat);
+            var gravada = VendaDAL.BuscarVendaId(venda.id);
+            Assert.Equal("S", gravada.exclui);
+            Assert.Equal(venda.chave, gravada.chavecanc);
+            Assert.Equal(cancelamento.nProt, gravada.protcanc);
+            Assert.Contains("<procEventoNFe", File.ReadAllText(gravada.arqxmlcanc));
+            // Segundo pedido: o autorizador recusa e a venda guarda o motivo.
+            Assert.Equal(573, NFCeManager.CancelarNfce(gravada).CStat);
+            Assert.Contains("Duplicidade", VendaDAL.BuscarVendaId(venda.id).retfiscalcanc);
+        }
+    }
+}
