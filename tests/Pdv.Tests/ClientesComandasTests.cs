@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using SylaTro;
@@ -10,6 +9,7 @@ using SylaTro.DAL;
 using SylaTro.Models.Mysql;
 using SylaTro.Models.Sqlite;
 using Xunit;
+using static Pdv.Tests.Tela;
 
 namespace Pdv.Tests
 {
@@ -21,32 +21,9 @@ namespace Pdv.Tests
     [Collection("Pdv")]
     public class ClientesComandasTests
     {
-        private static T Controle<T>(Form f, string nome) where T : Control => (T)f.Controls.Find(nome, true)[0];
-
-        private static void Clicar(Form f, string botao) => Controle<Button>(f, botao).PerformClick();
-
-        /// <summary>
-        /// Tecla entregue ao tratador do próprio formulário (ex.: "txtValor_KeyDown").
-        /// </summary>
-        private static void Tecla(Form f, string tratador, object origem, Keys tecla)
-        {
-            f.GetType().GetMethod(tratador, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(f, new object[] { origem, new KeyEventArgs(tecla) });
-        }
-
         private static void Servidor(string sql) => DbUtil_Mysql.ExecuteNonQuery(sql);
 
         private static void Local(SqliteEntity linha) => DbUtil_Sqlite.ExecuteNonQuery(linha.InsertImport());
-
-        /// <summary>
-        /// Texto no campo de valor do FormPagamentos seguido de Enter.
-        /// </summary>
-        private static void Digitar(FormPagamentos f, string texto)
-        {
-            var txtValor = Controle<TextBox>(f, "txtValor");
-            txtValor.Text = texto;
-            Tecla(f, "txtValor_KeyDown", txtValor, Keys.Return);
-        }
 
         [Fact]
         public void DinheiroAcimaDoTotalGuardaTrocoEValorInvalidoERecusado()
@@ -244,89 +221,6 @@ namespace Pdv.Tests
             Assert.Empty(ComandaDAL.BuscarProdutosComanda(9102));
             var destino = ComandaDAL.BuscarProdutosComanda(9103).Single();
             Assert.Equal(new object[] { 9101L, 1m, 6.5m, "REFRIGERANTE LATA" }, new object[] { destino.seq003, destino.quant, destino.valor, destino.descpro });
-        }
-    }
-
-    /// <summary>
-    /// Responde, em ordem, aos formulários que o código abre: um Timer do WinForms olha o formulário
-    /// de cima em Application.OpenForms e, quando é o próximo esperado, posta o passo (BeginInvoke),
-    /// assim um passo pode abrir outro diálogo modal que o Timer também responde.
-    /// </summary>
-    internal sealed class Roteiro : IDisposable
-    {
-        private readonly Queue<KeyValuePair<Func<Form, bool>, Action<Form>>> passos = new Queue<KeyValuePair<Func<Form, bool>, Action<Form>>>();
-        private readonly Timer timer = new Timer { Interval = 50 };
-        private Exception erro;
-        // Passo postado que ainda não começou: o próximo espera por ele.
-        private bool postado;
-        private DateTime limite = DateTime.Now.AddSeconds(60);
-
-        public Roteiro()
-        {
-            timer.Tick += Passo;
-            timer.Start();
-        }
-
-        public Roteiro Quando<T>(Action<T> acao) where T : Form
-        {
-            passos.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f is T, f => acao((T)f)));
-            return this;
-        }
-
-        /// <summary>
-        /// Fecha a próxima caixa de mensagem.
-        /// </summary>
-        public Roteiro QuandoMensagem()
-        {
-            passos.Enqueue(new KeyValuePair<Func<Form, bool>, Action<Form>>(f => f.GetType().FullName.Contains("MessageBox"), f => f.Close()));
-            return this;
-        }
-
-        private void Passo(object sender, EventArgs e)
-        {
-            var abertos = Application.OpenForms;
-            if (abertos.Count == 0)
-                return;
-            Form topo = abertos[abertos.Count - 1];
-            if (DateTime.Now > limite)
-            {
-                // Passo não chegou: fecha o que está aberto para o teste não ficar preso.
-                erro = erro ?? new TimeoutException("Roteiro parado em " + topo.GetType().Name + ", faltam " + passos.Count + " passos");
-                topo.Close();
-                return;
-            }
-            if (postado || passos.Count == 0 || !topo.Visible || !passos.Peek().Key(topo))
-                return;
-            var acao = passos.Dequeue().Value;
-            postado = true;
-            topo.BeginInvoke(new Action(() =>
-            {
-                postado = false;
-                try
-                {
-                    acao(topo);
-                }
-                catch (Exception ex)
-                {
-                    erro = erro ?? ex;
-                    topo.Close();
-                }
-            }));
-        }
-
-        /// <summary>
-        /// Falha se um passo deu erro ou ficou sem acontecer.
-        /// </summary>
-        public void Concluir()
-        {
-            if (erro != null)
-                throw new Exception("Erro no roteiro", erro);
-            Assert.Empty(passos);
-        }
-
-        public void Dispose()
-        {
-            timer.Dispose();
         }
     }
 }

@@ -7,20 +7,17 @@ using SylaTro;
 using SylaTro.DAL;
 using SylaTro.Models.Sqlite;
 using Xunit;
+using static Pdv.Tests.Tela;
 
 namespace Pdv.Tests
 {
     [Collection("Pdv")]
     public class DialogosCaixaTests
     {
-        private static T Controle<T>(Form frm, string nome) where T : Control => (T)frm.Controls.Find(nome, true)[0];
-
-        private static void Clicar(Form frm, string botao) => Controle<Button>(frm, botao).PerformClick();
-
         /// <summary>
         /// Operador 3 (senha 123) com o direito do menu de cada tipo dado, e as formas dinheiro e cartão.
         /// </summary>
-        private static void Cadastrar(params TipoLiberacao[] direitos)
+        internal static void Cadastrar(params TipoLiberacao[] direitos)
         {
             BancoLocal.Recriar();
             DbUtil_Sqlite.ExecuteNonQuery(new TSLC005 { id = 1, descricao = "DINHEIRO", rapida = 1 }.InsertImport());
