@@ -156,8 +156,6 @@ namespace Pdv.Tests
 
         private static TSLV010 VendaGravada() => DbUtil_Sqlite.QueryDapper<TSLV010>("SELECT * FROM tslv010").Single();
 
-        private static decimal Dinheiro(TSM005 caixa) => CaixaDAL.TotaisCaixa(caixa).Single(t => t.codigo == 1).total;
-
         [Fact]
         public void PromocaoVigenteDaDescontoIgualACadaChamada()
         {
@@ -257,7 +255,7 @@ namespace Pdv.Tests
             TSLV010B pagamento = VendaDAL.BuscarPagamentos(venda.id).Single();
             Assert.Equal(new object[] { "DINHEIRO", 100m, -50m }, new object[] { pagamento.descricao, pagamento.valor, pagamento.troco });
             Assert.Empty(VendaDAL.BuscarProdutosTemp());
-            Assert.Equal(50m, Dinheiro(aberto));
+            Assert.Equal(50m, DialogosCaixaTests.Dinheiro(aberto));
 
             string cupom = Impresso();
             Assert.Contains("003 200045 QUEIJO MUSSARELA\n", cupom);
@@ -291,7 +289,7 @@ namespace Pdv.Tests
 
             TSLV010 venda = VendaGravada();
             Assert.Equal(new object[] { "S", 3L }, new object[] { venda.exclui, venda.usuexclu });
-            Assert.Equal(0m, Dinheiro(aberto));
+            Assert.Equal(0m, DialogosCaixaTests.Dinheiro(aberto));
             Assert.Contains("*** CUPOM DE CANCELAMENTO ***", Impresso());
         }
 

@@ -41,7 +41,7 @@ namespace Pdv.Tests
             }
         }
 
-        private static decimal Dinheiro(TSM005 caixa) => CaixaDAL.TotaisCaixa(caixa).Single(t => t.codigo == 1).total;
+        internal static decimal Dinheiro(TSM005 caixa) => CaixaDAL.TotaisCaixa(caixa).Single(t => t.codigo == 1).total;
 
         [Fact]
         public void AberturaSuplementoSangriaEFechamentoPelosDialogos()
