@@ -1,10 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
-using ConfigPdv;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using ACBr.NFCe;
 using SylaTro;
 using SylaTro.DAL;
 using SylaTro.Fiscal;
+using SylaTro.Impressao;
 using SylaTro.Models.Sqlite;
 using Xunit;
 
@@ -17,19 +24,23 @@ namespace Pdv.Tests
     [Collection("Pdv")]
     public class FiscalTests : IDisposable
     {
-        private static readonly Type Programa = typeof(Log).Assembly.GetType("SylaTro.Program");
         private readonly CertificadoTeste certificado;
+        // Impressora só destes testes; o spooler substituto grava em bin/spool.
+        private readonly string impressora = "fiscal-" + Guid.NewGuid().ToString("N").Substring(0, 8);
         private readonly int numeroInicial = new Random().Next(1, 999000000);
 
         public FiscalTests()
         {
             BancoLocal.Recriar();
-            ((ConfigManager.Config)Programa.GetField("cfg").GetValue(null)).ambientefiscal = 1;
-            Programa.GetField("empresa").SetValue(null, new TSC008A
+            Program.cfg.ambientefiscal = 1;
+            Program.cfg.modeloFiscal = 1;
+            Program.cfg.perguntaImpressao = 0;
+            Program.cfg.impressora = impressora;
+            Program.empresa = new TSC008A
             {
                 id = 1, empcnpj = CertificadoTeste.Cnpj, empnom = "EMPRESA TESTE", empie = "ISENTO", crt = "1", coduf = "35",
                 codmun = "3550308", empcidade = "SAO PAULO", empest = "SP", empend = "RUA A", empnum = "1", empbai = "CENTRO", empcep = "01001000"
-            });
+            };
             certificado = new CertificadoTeste();
             certificado.Configurar("1");
 
@@ -57,10 +68,18 @@ namespace Pdv.Tests
                 new List<TSLV010B> { new TSLV010B { codigo = 1, descricao = "DINHEIRO", valor = 20m } });
         }
 
+        // Cupom impresso (um só trabalho por teste) na página de código da impressora
+        private string Cupom()
+        {
+            string pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "spool");
+            return Encoding.GetEncoding(850).GetString(File.ReadAllBytes(Assert.Single(Directory.GetFiles(pasta, impressora + "_*.prn"))));
+        }
+
         [Fact]
-        public void VendaFiscalEAutorizadaComAChaveCalculadaEXmlNoDisco()
+        public void VendaFiscalEAutorizadaComAChaveCalculadaEXmlNoDiscoEOCupomTrazOQrCode()
         {
             var venda = NFCeManager.EmitirNfce(Venda());
+            ImpressaoNFCE.ImprimirNfce(venda, VendaDAL.BuscarProdutos(venda.id), VendaDAL.BuscarPagamentos(venda.id));
 
             Assert.Equal(1, venda.autorizado);
             var gravada = VendaDAL.BuscarVendaId(venda.id);
@@ -75,6 +94,8 @@ namespace Pdv.Tests
             Assert.Equal(xml.QrCode, gravada.qrcode);
             Assert.Contains(gravada.chave, gravada.qrcode);
             Assert.Equal(numeroInicial + 1, NfceDAL.BuscarNumeracao().numero);
+            Assert.Contains("NFC-e n° " + gravada.cupom + " Série 001", Cupom());
+            Assert.Contains(Encoding.GetEncoding(850).GetString(EscPos.QrCode(gravada.qrcode, 4)), Cupom());
         }
 
         [Fact]
@@ -119,6 +140,50 @@ namespace Pdv.Tests
             // Segundo pedido: o autorizador recusa e a venda guarda o motivo.
             Assert.Equal(573, NFCeManager.CancelarNfce(gravada).CStat);
             Assert.Contains("Duplicidade", VendaDAL.BuscarVendaId(venda.id).retfiscalcanc);
+        }
+
+        [Fact]
+        public void VendaPendenteEReenviadaPeloControleFiscal()
+        {
+            // Sem o certificado configurado a emissão falha e a venda fica pendente com o motivo.
+            using (var lib = new NfceLib())
+            {
+                lib.ConfigurarNfce("1", "CSC-TESTE", "0BADC0DE", 0, "1");
+            }
+            var venda = NFCeManager.EmitirNfce(Venda());
+            Assert.Equal(2, venda.autorizado);
+            Assert.Contains("Certificado digital não encontrado", venda.retfiscal);
+            certificado.Configurar("1");
+
+            // As datas da tela são dd/MM/yyyy, na cultura do caixa.
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            try
+            {
+                using (var form = new FormFiscal())
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    var grade = (DataGridView)form.Controls.Find("dtCupons", true).Single();
+                    Assert.Equal(venda.id, ((TSLV010)grade.Rows.Cast<DataGridViewRow>().Single().Tag).id);
+                    grade.Rows[0].Cells[5].Value = true;
+                    ((Button)form.Controls.Find("btnReenviar", true).Single()).PerformClick();
+
+                    // Reenvio em segundo plano, impressão e a pausa de 3 s; ao fim a lista de pendentes é recarregada.
+                    var relogio = Stopwatch.StartNew();
+                    while (grade.Rows.Count > 0 && relogio.Elapsed.TotalSeconds < 30)
+                        Application.DoEvents();
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
+            }
+
+            var gravada = VendaDAL.BuscarVendaId(venda.id);
+            Assert.Equal(1, gravada.autorizado);
+            Assert.Equal(numeroInicial.ToString().PadLeft(6, '0'), gravada.cupom);
+            Assert.Contains(Encoding.GetEncoding(850).GetString(EscPos.QrCode(gravada.qrcode, 4)), Cupom());
         }
     }
 }
