@@ -70,16 +70,18 @@ namespace SylaTro.Touch
                 if (Alvo.Text.Length > 0)
                 {
                     Alvo.Text = Alvo.Text.Substring(0, Alvo.Text.Length - 1);
+                    // Setting Text puts the caret at the start; the next digit goes at the end.
+                    Alvo.SelectionStart = Alvo.Text.Length;
                 }
             }
-            // MaxLength limits the keypad as it limits typing.
-            else if (Alvo.Text.Length < Alvo.MaxLength)
+            // Like typing: the digit replaces the selection (the code selected after a refusal)
+            // and MaxLength holds.
+            else if (Alvo.Text.Length - Alvo.SelectionLength < Alvo.MaxLength)
             {
-                Alvo.Text += tecla;
+                Alvo.SelectedText = tecla;
             }
 
             Alvo.Focus();
-            Alvo.SelectionStart = Alvo.Text.Length;
         }
     }
 }
