@@ -127,19 +127,5 @@ namespace Pdv.Tests
                 throw erro;
             return (frm, janelas);
         }
-
-        private class ContextoDoForm : SynchronizationContext
-        {
-            private readonly Control form;
-
-            public ContextoDoForm(Control form)
-            {
-                this.form = form;
-            }
-
-            public override void Post(SendOrPostCallback d, object state) => form.BeginInvoke(d, state);
-
-            public override void Send(SendOrPostCallback d, object state) => form.Invoke(d, state);
-        }
     }
 }
