@@ -157,6 +157,7 @@ namespace Pdv.Tests
 
             // As datas da tela são dd/MM/yyyy, na cultura do caixa.
             var cultura = Thread.CurrentThread.CurrentCulture;
+            var contexto = SynchronizationContext.Current;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
             try
             {
@@ -167,6 +168,8 @@ namespace Pdv.Tests
                     var grade = (DataGridView)form.Controls.Find("dtCupons", true).Single();
                     Assert.Equal(venda.id, ((TSLV010)grade.Rows.Cast<DataGridViewRow>().Single().Tag).id);
                     grade.Rows[0].Cells[5].Value = true;
+                    // O contexto do WinForms no Mono é preso à primeira thread de interface do processo.
+                    SynchronizationContext.SetSynchronizationContext(new ContextoDoForm(form));
                     ((Button)form.Controls.Find("btnReenviar", true).Single()).PerformClick();
 
                     // Reenvio em segundo plano, impressão e a pausa de 3 s; ao fim a lista de pendentes é recarregada.
@@ -178,6 +181,7 @@ namespace Pdv.Tests
             finally
             {
                 Thread.CurrentThread.CurrentCulture = cultura;
+                SynchronizationContext.SetSynchronizationContext(contexto);
             }
 
             var gravada = VendaDAL.BuscarVendaId(venda.id);
