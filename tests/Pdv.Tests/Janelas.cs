@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using Timer = System.Windows.Forms.Timer;
@@ -122,23 +121,5 @@ namespace Pdv.Tests
         {
             timer.Dispose();
         }
-    }
-
-    /// <summary>
-    /// O contexto do WinForms no Mono é estático (preso à primeira thread de interface do
-    /// processo): com este, os awaits do código do formulário voltam pela thread dele.
-    /// </summary>
-    internal sealed class ContextoDoForm : SynchronizationContext
-    {
-        private readonly Control form;
-
-        public ContextoDoForm(Control form)
-        {
-            this.form = form;
-        }
-
-        public override void Post(SendOrPostCallback d, object state) => form.BeginInvoke(d, state);
-
-        public override void Send(SendOrPostCallback d, object state) => form.Invoke(d, state);
     }
 }
