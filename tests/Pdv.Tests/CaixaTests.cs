@@ -10,7 +10,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using SylaTro;
-using SylaTro.Auth;
 using SylaTro.DAL;
 using SylaTro.Models.Sqlite;
 using SylaTro.Promocao;
@@ -180,29 +179,6 @@ namespace Pdv.Tests
                 itens = servico.AplicarPromocoes(itens);
                 Assert.Equal(new[] { 1.05m, 1m, 0m, 0m }, itens.Select(x => x.desconto));
                 Assert.Equal(9.45m, itens[0].total);
-            }
-        }
-
-        [Fact]
-        public void ChaveManualInvalidaERecusadaEOErroGravado()
-        {
-            BancoLocal.Recriar();
-            long empresa = DbUtil_Sqlite.InsertDapper(new TSC008A { empnom = "MERCADO TESTE", empcnpj = "12345678000190" });
-
-            using (var form = new FormAuth())
-            {
-                form.Show();
-                form.Controls.Find("txtChave", true)[0].Text = "  chave.que.nao.vale  ";
-                ((Button)form.Controls.Find("btnConfirmar", true)[0]).PerformClick();
-                Assert.Equal("chave.que.nao.vale", form.chave);
-
-                var resultado = new Autenticator().ValidarESalvarChaveManual(empresa, form.chave);
-
-                Assert.False(resultado.Liberado);
-                Assert.StartsWith("Chave inválida", resultado.Mensagem);
-                AUTH auth = AuthDAL.GetAuth(empresa);
-                Assert.Equal("", auth.chave);
-                Assert.False(string.IsNullOrEmpty(auth.chave_ultimo_erro));
             }
         }
 

@@ -9,19 +9,20 @@ using MX = Mono.Security.X509;
 namespace Pdv.Tests
 {
     /// <summary>
-    /// Certificado autoassinado (CN "RAZÃO:CNPJ") criado no repositório pessoal do usuário, com
-    /// XDG_CONFIG_HOME numa pasta temporária enquanto existe (CertificateRequest não existe no Mono).
+    /// Certificado autoassinado (CN "RAZÃO:CNPJ") criado no repositório pessoal do usuário dos testes
+    /// (CertificateRequest não existe no Mono). O XDG_CONFIG_HOME é o do BancoLocal, fixado antes
+    /// do primeiro uso do repositório: o Mono guarda a pasta do repositório no primeiro uso, mas
+    /// procura a chave privada na pasta do momento.
     /// </summary>
     internal sealed class CertificadoTeste : IDisposable
     {
         public const string Cnpj = "12345678000195";
         public readonly string Razao = "EMPRESA TESTE " + Guid.NewGuid().ToString("N").Substring(0, 8);
-        private readonly string xdgAnterior = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
         private readonly MX.X509Certificate certificado;
 
         public CertificadoTeste()
         {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "pdv-testes-certificados"));
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BancoLocal).TypeHandle);
             var chave = new RSACryptoServiceProvider(1024);
             var gerador = new MX.X509CertificateBuilder(3)
             {
@@ -52,7 +53,6 @@ namespace Pdv.Tests
         public void Dispose()
         {
             MX.X509StoreManager.CurrentUser.Personal.Remove(certificado);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdgAnterior);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Pdv.Tests
 {
     /// <summary>
     /// Emissão pelo NfceLib contra o substituto da ACBrLib, com um certificado autoassinado (CNPJ no CN)
-    /// criado no repositório pessoal do usuário (XDG_CONFIG_HOME numa pasta temporária).
+    /// criado no repositório pessoal do usuário dos testes.
     /// </summary>
     [Collection("Pdv")]
     public class NfceLibTests : IDisposable
