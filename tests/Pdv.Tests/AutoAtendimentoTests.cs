@@ -11,6 +11,7 @@ using SylaTro.DAL;
 using SylaTro.Fiscal;
 using SylaTro.Models.Sqlite;
 using Xunit;
+using static Pdv.Tests.Tela;
 
 namespace Pdv.Tests
 {
@@ -116,9 +117,7 @@ namespace Pdv.Tests
             Assert.Equal(15.90m.ToString("C2"), total);
         }
 
-        private static T Controle<T>(Control raiz, string nome) where T : Control => (T)raiz.Controls.Find(nome, true)[0];
-
-        private static string Texto(Control raiz, string nome) => Controle<Control>(raiz, nome).Text;
+        private static string Texto(Form f, string nome) => Controle<Control>(f, nome).Text;
 
         /// <summary>
         /// O clique sai do tick do timer (BeginInvoke), para o diálogo que ele abre não prender o

@@ -5,6 +5,7 @@ using SylaTro;
 using SylaTro.DAL;
 using SylaTro.Models.Sqlite;
 using Xunit;
+using static Pdv.Tests.Tela;
 
 namespace Pdv.Tests
 {
@@ -30,8 +31,8 @@ namespace Pdv.Tests
                 using (var roteiro = new Roteiro()
                     .Quando<FormAuth>(f =>
                     {
-                        f.Controls.Find("txtChave", true)[0].Text = "chave.que.nao.vale";
-                        ((Button)f.Controls.Find("btnConfirmar", true)[0]).PerformClick();
+                        Controle<TextBox>(f, "txtChave").Text = "chave.que.nao.vale";
+                        Clicar(f, "btnConfirmar");
                     })
                     .QuandoMensagem())
                 {
