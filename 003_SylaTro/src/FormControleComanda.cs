@@ -229,24 +229,9 @@ namespace SylaTro
                         // was and the error is shown.
                         ComandaDAL.TransferirProduto(item, form.comanda, form.quant, usuario);
 
-                        // For example, 3.000 on the row with 1.000 moved leaves 2.000, and the row
-                        // is updated. Moving all 3.000 gives 0, and anything at or below zero
-                        // removes the row.
-                        decimal quantAtualizado = item.quant - form.quant;
-                        if (quantAtualizado > 0)
-                        {
-                            dtProdutos.Rows[row.Index].Cells[2].Value = quantAtualizado.ToString("N3");
-                            // MontaTotal sums from the row Tag, not the cell text, so the Tag's
-                            // quant must change for the total to follow.
-                            item.quant = quantAtualizado;
-                            dtProdutos.Rows[row.Index].Tag = item;
-                        }
-                        else
-                        {
-                            dtProdutos.Rows.Remove(row);
-                        }
-
-                        MontaTotal();
+                        // The source row is closed and the remainder is a new row, so the tab is
+                        // shown again from the server.
+                        ProdutosGrid(ComandaDAL.BuscarProdutosComanda(comanda));
                     }
                 }
             }

@@ -109,16 +109,23 @@ namespace SylaTro
                 SmakDisplay.MostrarMensagem("", SmakDisplay.Centralizar("Informe o CPF"));
                 return;
             }
+            // Mono empties the box and resets TextMaskFormat when the mask changes, so both are
+            // put back after it.
+            string digitos = txtValor.Text;
             if(txtValor.Text.Length == 11)
             {
                 // The ',' and '/' in a mask show the culture's thousands and date separators. Text
                 // is unchanged, since literals are excluded.
                 txtValor.Mask = "000,000,000-00";
+                txtValor.TextMaskFormat = MaskFormat.ExcludePromptAndLiterals;
+                txtValor.Text = digitos;
                 return;
             }
             if(txtValor.Text.Length == 14)
             {
                 txtValor.Mask = "00,000,000/0000-00";
+                txtValor.TextMaskFormat = MaskFormat.ExcludePromptAndLiterals;
+                txtValor.Text = digitos;
             }
         }
 

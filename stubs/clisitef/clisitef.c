@@ -285,10 +285,10 @@ static void dadosTransacao(const Transacao *t, const char *titulo)
     campo(134, n);
     snprintf(n, sizeof n, "%06ld", autorizacao(t->nsu));
     campo(135, n);
-    if (t->modalidade == 2 || t->modalidade == 3)
+    if (t->modalidade >= 2 && t->modalidade <= 4)
     {
         campo(950, "11223344556677");
-        campo(951, bandeiras[t->bandeira][0]);
+        campo(951, t->modalidade == 4 ? "99" : bandeiras[t->bandeira][0]); /* Pix não tem bandeira: 99, outros */
         campo(952, n);
     }
 }

@@ -41,9 +41,13 @@ namespace Pdv.Tests
             Assert.Equal(0, tef.Configure(new SiTefClient.ConfigureArgs("127.0.0.1", "00000000", "00000001", "[ParamsClient=1=11222333000181;2=00000000000000]")));
             Program.tef = tef;
 
-            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003 { id = 1, codbar = "0007891000315001", descpro = "CAFE TORRADO", descpdv = "CAFE TORRADO", preco1 = 15.90m, uni = "UN" }.InsertImport());
-            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003 { id = 2, codbar = "0007891000100103", descpro = "LEITE INTEGRAL", descpdv = "LEITE INTEGRAL", preco1 = 4.60m, uni = "UN" }.InsertImport());
+            // Produtos de empresa do Simples Nacional (CST = origem + CSOSN).
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003 { id = 1, codbar = "0007891000315001", descpro = "CAFE TORRADO", descpdv = "CAFE TORRADO", preco1 = 15.90m, uni = "UN",
+                ncm = "09012100", cfop = "5102", cst = "0102", tppis = "07", tpcofinss = "07", cstcbs = "000", cclasstrib = "000001" }.InsertImport());
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003 { id = 2, codbar = "0007891000100103", descpro = "LEITE INTEGRAL", descpdv = "LEITE INTEGRAL", preco1 = 4.60m, uni = "UN",
+                ncm = "04012010", cfop = "5102", cst = "0102", tppis = "07", tpcofinss = "07", cstcbs = "000", cclasstrib = "000001" }.InsertImport());
             DbUtil_Sqlite.ExecuteNonQuery(new TSLC005 { id = 3, descricao = "DEBITO", tef = 1, debito = 1 }.InsertImport());
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC005 { id = 4, descricao = "PIX", tef = 1, fsat = "17" }.InsertImport());
             DbUtil_Sqlite.ExecuteNonQuery(new TSLC004 { id = 3, nome = "FISCAL", senha = "123" }.InsertImport());
             long seq = 1;
             foreach (var tipo in new[] { TipoLiberacao.Abertura, TipoLiberacao.CancelamentoVenda })
@@ -51,35 +55,52 @@ namespace Pdv.Tests
         }
 
         [Fact]
-        public void VendaDeDoisProdutosNoDebitoGravadaEImpressa()
+        public void VendaDeDoisProdutosNoPixAutorizadaEImpressa()
         {
-            Roteiro(() => new FormAutoIniciar(),
-                // Sem caixa aberto o botão abre o caixa: liberação, depois o valor no teclado.
-                Passo<FormAutoIniciar>(f => Texto(f, "btnIniciar") == "Abrir Caixa" && Clicar(f, "btnIniciar")),
-                Passo<SylaTro.Touch.FormTouchLiberacao>(f => Liberar(f, "123")),
-                Passo<SylaTro.Touch.FormTecladoTouch>(f => Teclar(f, "10000") && Clicar(f, "btnConfirmar")),
-                Passo<FormAutoIniciar>(f => Texto(f, "btnIniciar") == "Iniciar Compra" && Clicar(f, "btnIniciar")),
-                Passo<SylaTro.Touch.FormTecladoTouch>(f => Teclar(f, "12345678909") && Clicar(f, "btnConfirmar")),
-                Passo<FormAutoCaixa>(f => Escanear(f, "7891000315001") && Escanear(f, "7891000100103")),
-                Passo<FormAutoCaixa>(f => Texto(f, "lblItens") == "Itens: 2" && Clicar(f, "btnPagamento")),
-                Passo<FormAutoPagamento>(f => Clicar(f, "btnDebito")),
-                // A venda fechada devolve a tela de boas-vindas.
-                Passo<FormAutoIniciar>(f => { f.BeginInvoke(new Action(f.Close)); return true; }));
+            // NFC-e em homologação, com o certificado de teste e um número ainda não usado.
+            Program.cfg.modeloFiscal = 1;
+            Program.cfg.ambientefiscal = 1;
+            Program.empresa = new TSC008A
+            {
+                id = 1, empcnpj = CertificadoTeste.Cnpj, empnom = "MERCADO MODELO", empie = "ISENTO", crt = "1", coduf = "35",
+                codmun = "3550308", empcidade = "SAO PAULO", empest = "SP", empend = "RUA A", empnum = "1", empbai = "CENTRO", empcep = "01001000"
+            };
+            var numeracao = NfceDAL.BuscarNumeracao();
+            numeracao.numero = new Random().Next(1, 999000000);
+            NfceDAL.AlterarNumeracao(numeracao);
+            using (var certificado = new CertificadoTeste())
+            {
+                certificado.Configurar("1");
+                Roteiro(() => new FormAutoIniciar(),
+                    // Sem caixa aberto o botão abre o caixa: liberação, depois o valor no teclado.
+                    Passo<FormAutoIniciar>(f => Texto(f, "btnIniciar") == "Abrir Caixa" && Clicar(f, "btnIniciar")),
+                    Passo<SylaTro.Touch.FormTouchLiberacao>(f => Liberar(f, "123")),
+                    Passo<SylaTro.Touch.FormTecladoTouch>(f => Teclar(f, "10000") && Clicar(f, "btnConfirmar")),
+                    Passo<FormAutoIniciar>(f => Texto(f, "btnIniciar") == "Iniciar Compra" && Clicar(f, "btnIniciar")),
+                    Passo<SylaTro.Touch.FormTecladoTouch>(f => Teclar(f, "12345678909") && Clicar(f, "btnConfirmar")),
+                    Passo<FormAutoCaixa>(f => Escanear(f, "7891000315001") && Escanear(f, "7891000100103")),
+                    Passo<FormAutoCaixa>(f => Texto(f, "lblItens") == "Itens: 2" && Clicar(f, "btnPagamento")),
+                    Passo<FormAutoPagamento>(f => Clicar(f, "btnPix")),
+                    // Menu do TEF: Carteira Digital (Pix).
+                    Passo<SylaTro.Touch.FormTouchOpcoesTef>(f => Opcao(f, 2)),
+                    // A venda fechada devolve a tela de boas-vindas.
+                    Passo<FormAutoIniciar>(f => { f.BeginInvoke(new Action(f.Close)); return true; }));
+            }
 
             TSLV010 venda = Assert.Single(DbUtil_Sqlite.QueryDapper<TSLV010>("SELECT * FROM tslv010"));
             Assert.Equal(20.50m, venda.liquido);
+            Assert.Equal(1, venda.autorizado);
             Assert.Equal("12345678909", venda.cpf);
             Assert.Equal(CaixaDAL.BuscarAberturaCaixa().id, venda.seqcx);
             Assert.Equal(new[] { "CAFE TORRADO", "LEITE INTEGRAL" },
                 DbUtil_Sqlite.QueryDapper<TSLV011>("SELECT * FROM tslv011 WHERE cupom = @id ORDER BY id", new { venda.id }).Select(p => p.descricao));
             TSLV010B pagamento = Assert.Single(DbUtil_Sqlite.QueryDapper<TSLV010B>("SELECT * FROM tslv010b"));
-            Assert.Equal(3, pagamento.codigo);
+            Assert.Equal(new object[] { 4, "99" }, new object[] { pagamento.codigo, pagamento.bandeiranfce });
             Assert.Equal(20.50m, pagamento.valor);
             Assert.NotEmpty(pagamento.nsu);
 
             // O cupom e a via do cliente do TEF saem na impressora do quiosque.
-            string pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "spool");
-            string impresso = string.Concat(Directory.GetFiles(pasta, impressora + "_*.prn").Select(a => Encoding.GetEncoding(850).GetString(File.ReadAllBytes(a))));
+            string impresso = Impresso();
             Assert.Contains("CAFE TORRADO", impresso);
             Assert.Contains("LEITE INTEGRAL", impresso);
             Assert.Contains(pagamento.comprovantecliente.Replace("\r\n", "\n").TrimEnd('\n'), impresso);
@@ -109,12 +130,25 @@ namespace Pdv.Tests
                         return false;
                     linhas = Controle<DataGridView>(f, "dtProdutos").Rows.Cast<DataGridViewRow>().Select(r => (TSLV011)r.Tag).ToList();
                     total = Texto(f, "lblValorTotal");
-                    return Fechar(f);
-                }));
+                    return Clicar(f, "btnPagamento");
+                }),
+                Passo<FormAutoPagamento>(f => Clicar(f, "btnDebito")));
 
             // O item sai da tela e do total; a venda segue com o outro.
             Assert.Equal("CAFE TORRADO", Assert.Single(linhas).descricao);
             Assert.Equal(15.90m.ToString("C2"), total);
+            // O cupom não fiscal também deixa de fora o item cancelado.
+            Assert.Contains("CAFE TORRADO", Impresso());
+            Assert.DoesNotContain("LEITE INTEGRAL", Impresso());
+        }
+
+        /// <summary>
+        /// Tudo o que saiu na impressora do teste (o spooler substituto grava em bin/spool).
+        /// </summary>
+        private string Impresso()
+        {
+            string pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "spool");
+            return string.Concat(Directory.GetFiles(pasta, impressora + "_*.prn").Select(a => Encoding.GetEncoding(850).GetString(File.ReadAllBytes(a))));
         }
 
         private static string Texto(Form f, string nome) => Controle<Control>(f, nome).Text;
@@ -129,10 +163,16 @@ namespace Pdv.Tests
             return true;
         }
 
-        private static bool Fechar(Form f)
+        /// <summary>
+        /// Marca a linha do menu e confirma.
+        /// </summary>
+        private static bool Opcao(Form f, int linha)
         {
-            f.BeginInvoke(new Action(f.Close));
-            return true;
+            var grade = Controle<DataGridView>(f, "dtOpcoes");
+            if (grade.Rows.Count <= linha)
+                return false;
+            grade.CurrentCell = grade.Rows[linha].Cells[0];
+            return Clicar(f, "btnConfirmar");
         }
 
         /// <summary>

@@ -192,8 +192,14 @@ namespace Pdv.Tests
 
             NoCaixa(async (caixa, roteiro) =>
             {
-                // CPF em branco no primeiro item.
-                roteiro.Quando<FormCpf>(f => Clicar(f, "btnConfimar"));
+                // CPF no primeiro item: ao sair do campo entra a máscara.
+                roteiro.Quando<FormCpf>(f =>
+                {
+                    f.ActiveControl = Controle<MaskedTextBox>(f, "txtValor");
+                    Controle<MaskedTextBox>(f, "txtValor").Text = "12345678909";
+                    f.ActiveControl = Controle<Button>(f, "btnConfimar");
+                    Clicar(f, "btnConfimar");
+                });
                 await Ler(caixa, "7891000315507");
                 // 3 e X no teclado da tela: quantidade do próximo item.
                 Clicar(caixa, "btn3");
@@ -224,7 +230,7 @@ namespace Pdv.Tests
             });
 
             TSLV010 venda = VendaGravada();
-            Assert.Equal(new object[] { 53.82m, 3.82m, 50m, "" }, new object[] { venda.bruto, venda.desconto, venda.liquido, venda.exclui });
+            Assert.Equal(new object[] { 53.82m, 3.82m, 50m, "", "12345678909" }, new object[] { venda.bruto, venda.desconto, venda.liquido, venda.exclui, venda.cpf });
             List<TSLV011> itens = VendaDAL.BuscarProdutos(venda.id);
             Assert.Equal(new[] { 1m, 3m, 0.5m }, itens.Select(i => i.quant));
             Assert.Equal(new[] { 18.90m, 14.97m, 19.95m }, itens.Select(i => i.total));

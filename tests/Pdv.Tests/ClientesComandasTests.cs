@@ -202,6 +202,12 @@ namespace Pdv.Tests
                 });
                 Clicar(frm, "btnTransferir");
                 Assert.Equal(1m, ((TSCOM02)grade.Rows[0].Tag).quant);
+                Assert.Equal(6.5m.ToString("N2"), grade.Rows[0].Cells[4].Value);
+
+                // F3: a linha que ficou sai da comanda no servidor.
+                roteiro.QuandoMensagem(DialogResult.Yes);
+                Clicar(frm, "btnExcluir");
+                Assert.Equal(0, grade.Rows.Count);
 
                 // F6: a comanda 9102 inteira vai para a 9103, e a tela é limpa.
                 roteiro.Quando<FormTransferenciaComanda>(f =>
@@ -216,8 +222,7 @@ namespace Pdv.Tests
                 frm.Close();
             }
 
-            var origem = ComandaDAL.BuscarProdutosComanda(9101).Single();
-            Assert.Equal(1m, origem.quant);
+            Assert.Empty(ComandaDAL.BuscarProdutosComanda(9101));
             Assert.Empty(ComandaDAL.BuscarProdutosComanda(9102));
             var destino = ComandaDAL.BuscarProdutosComanda(9103).Single();
             Assert.Equal(new object[] { 9101L, 1m, 6.5m, "REFRIGERANTE LATA" }, new object[] { destino.seq003, destino.quant, destino.valor, destino.descpro });

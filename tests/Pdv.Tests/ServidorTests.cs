@@ -32,7 +32,7 @@ namespace Pdv.Tests
                 REPLACE INTO tsc008a (EMPCOD, EMPNOM, EMPCNPJ, EMPCIDAD, CODMUN, CRT) VALUES (1, 'MERCADO TESTE', '12345678000190', 'SAO PAULO', '3550308', '1');
                 REPLACE INTO tslc004 (CODIGO, NOME, SENHA2, GERENTE) VALUES (3, 'OPERADOR', '123', 'N');
                 REPLACE INTO tslc005 (CODIGO, DESCRICAO, RAPIDA) VALUES (1, 'DINHEIRO', 1);
-                REPLACE INTO tslc036 (SEQ, CODIGO) VALUES (1, '060');
+                REPLACE INTO tslc036 (SEQ, CODIGO) VALUES (1, '0102');
                 REPLACE INTO tslc006 (SEQ, CFOP) VALUES (1, '5405');
                 REPLACE INTO tslc033 (CODIGO, DESCRICAO) VALUES (1, 'BEBIDAS');
                 REPLACE INTO gpfiscal (IDFISCAL, CCLASSTRIB, ALI_CBS) VALUES (1, '000001', 0.9);
@@ -53,7 +53,8 @@ namespace Pdv.Tests
             Assert.Contains(PagamentosDAL.BuscarPagamentos(), p => p.descricao == "DINHEIRO");
             var produto = ProdutoDAL.BuscarProdutoCodbar("789");
             Assert.Equal(3.50m, produto.preco1);
-            Assert.Equal("060", produto.cst);
+            // Origem + CSOSN de empresa do Simples Nacional.
+            Assert.Equal("0102", produto.cst);
             Assert.Equal("5405", produto.cfop);
             Assert.Equal("BEBIDAS", produto.grupo);
             Assert.Equal(0.9m, produto.alicbs);
@@ -63,7 +64,7 @@ namespace Pdv.Tests
         public void VendaSincronizadaComItensPagamentosEEstoqueUmaVezSo()
         {
             BancoLocal.Recriar();
-            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003 { id = 7, codbar = "0000000000000789", descpro = "AGUA", preco1 = 3.50m, custo = 2m, uni = "UN" }.InsertImport());
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003 { id = 7, codbar = "0000000000000789", descpro = "AGUA", preco1 = 3.50m, custo = 2m, uni = "UN", cst = "0102" }.InsertImport());
             Servidor("DELETE FROM tslc003_es WHERE COD003 = 7 AND COD008A = 1; INSERT INTO tslc003_es (COD003, COD008A, QTD) VALUES (7, 1, 10)");
 
             var caixa = CaixaDAL.AberturaCaixa(new TSLC004 { id = 3, nome = "OPERADOR" }, 50m);
@@ -91,6 +92,7 @@ namespace Pdv.Tests
 
                 Assert.Equal(1, Valor("SELECT COUNT(*) FROM tslv010 WHERE HASH = @v", venda.hash));
                 Assert.Equal(2m, Valor("SELECT SUM(QUANT) FROM tslv011 WHERE CUPOM = @v", seq));
+                Assert.Equal("0102", DbUtil_Mysql.ExecuteScalar<string>("SELECT CST FROM tslv011 WHERE CUPOM = @v", p => p.AddWithValue("@v", seq)));
                 Assert.Equal(7m, Valor("SELECT SUM(VALOR) FROM tslv010b WHERE SEQ010 = @v", seq));
                 Assert.Equal(7m, Valor(@"SELECT SUM(m.VLR) FROM tsm002a m JOIN tslv010b b ON m.SEQLANC = b.SEQ010B
                     WHERE m.CODMOV = 1 AND b.SEQ010 = @v", seq));

@@ -1341,13 +1341,11 @@ namespace SylaTro.AutoAtendimento
                             venda = Fiscal.NFCeManager.EmitirNfce(venda);
                             Program.ultimoCupom = venda;
                         }
-                        // The fiscal receipt lists only active items, while the non-fiscal one
-                        // gets the full list.
                         Impressao.ImpressaoNFCE.ImprimirNfce(venda, this.GetProdutos(), pagamentos);
                     }
                     else
                     {
-                        Impressao.ImpressaoNFCE.ImprimirNfce(venda, this.produtos, pagamentos);
+                        Impressao.ImpressaoNFCE.ImprimirNfce(venda, this.GetProdutos(), pagamentos);
                     }
 
                     List<String> comprovantes = pagamentos.Where(p => !String.IsNullOrEmpty(p.comprovantecliente)).Select(p => p.comprovantecliente).ToList();
