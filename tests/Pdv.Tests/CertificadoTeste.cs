@@ -23,7 +23,16 @@ namespace Pdv.Tests
         public CertificadoTeste()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BancoLocal).TypeHandle);
-            var chave = new RSACryptoServiceProvider(1024);
+            // O Mono perde a chave privada do certificado listado quando um número dela começa com
+            // um byte zero (a BoringSSL recusa o DER): uma chave assim é trocada por outra.
+            RSACryptoServiceProvider chave;
+            RSAParameters numeros;
+            do
+            {
+                chave = new RSACryptoServiceProvider(1024);
+                numeros = chave.ExportParameters(true);
+            }
+            while (new[] { numeros.Modulus, numeros.D, numeros.P, numeros.Q, numeros.DP, numeros.DQ, numeros.InverseQ }.Any(n => n[0] == 0));
             var gerador = new MX.X509CertificateBuilder(3)
             {
                 SerialNumber = Guid.NewGuid().ToByteArray(),
