@@ -60,11 +60,7 @@ namespace Pdv.Tests
             // NFC-e em homologação, com o certificado de teste e um número ainda não usado.
             Program.cfg.modeloFiscal = 1;
             Program.cfg.ambientefiscal = 1;
-            Program.empresa = new TSC008A
-            {
-                id = 1, empcnpj = CertificadoTeste.Cnpj, empnom = "MERCADO MODELO", empie = "ISENTO", crt = "1", coduf = "35",
-                codmun = "3550308", empcidade = "SAO PAULO", empest = "SP", empend = "RUA A", empnum = "1", empbai = "CENTRO", empcep = "01001000"
-            };
+            Program.empresa = CertificadoTeste.Empresa();
             var numeracao = NfceDAL.BuscarNumeracao();
             numeracao.numero = new Random().Next(1, 999000000);
             NfceDAL.AlterarNumeracao(numeracao);

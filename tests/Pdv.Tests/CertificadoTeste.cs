@@ -4,6 +4,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using ACBr.NFCe;
 using ACBrLib.Core.DFe;
+using SylaTro.Models.Sqlite;
 using MX = Mono.Security.X509;
 
 namespace Pdv.Tests
@@ -58,6 +59,15 @@ namespace Pdv.Tests
                 return info;
             }
         }
+
+        /// <summary>
+        /// Empresa do CNPJ do certificado (Simples Nacional, em São Paulo), para Program.empresa.
+        /// </summary>
+        public static TSC008A Empresa() => new TSC008A
+        {
+            id = 1, empcnpj = Cnpj, empnom = "EMPRESA TESTE", empie = "ISENTO", crt = "1", coduf = "35",
+            codmun = "3550308", empcidade = "SAO PAULO", empest = "SP", empend = "RUA A", empnum = "1", empbai = "CENTRO", empcep = "01001000"
+        };
 
         public void Dispose()
         {

@@ -36,11 +36,7 @@ namespace Pdv.Tests
             Program.cfg.modeloFiscal = 1;
             Program.cfg.perguntaImpressao = 0;
             Program.cfg.impressora = impressora;
-            Program.empresa = new TSC008A
-            {
-                id = 1, empcnpj = CertificadoTeste.Cnpj, empnom = "EMPRESA TESTE", empie = "ISENTO", crt = "1", coduf = "35",
-                codmun = "3550308", empcidade = "SAO PAULO", empest = "SP", empend = "RUA A", empnum = "1", empbai = "CENTRO", empcep = "01001000"
-            };
+            Program.empresa = CertificadoTeste.Empresa();
             certificado = new CertificadoTeste();
             certificado.Configurar("1");
 

@@ -1341,12 +1341,9 @@ namespace SylaTro.AutoAtendimento
                             venda = Fiscal.NFCeManager.EmitirNfce(venda);
                             Program.ultimoCupom = venda;
                         }
-                        Impressao.ImpressaoNFCE.ImprimirNfce(venda, this.GetProdutos(), pagamentos);
                     }
-                    else
-                    {
-                        Impressao.ImpressaoNFCE.ImprimirNfce(venda, this.GetProdutos(), pagamentos);
-                    }
+
+                    Impressao.ImpressaoNFCE.ImprimirNfce(venda, this.GetProdutos(), pagamentos);
 
                     List<String> comprovantes = pagamentos.Where(p => !String.IsNullOrEmpty(p.comprovantecliente)).Select(p => p.comprovantecliente).ToList();
                     if (comprovantes.Count > 0)
