@@ -44,15 +44,15 @@ namespace ConfigPdv
         {
             try
             {
-                var lib = new NfceLib();
+                using var lib = new NfceLib();
                 var certificados = lib.ObterCertificados();
                 foreach ( var item in certificados)
                 {
                     // Going through UInt64 restores the leading zeros, e.g. 1234567000189 prints
-                    // as 01.234.567/0001-89. A non-numeric CNPJ throws, which stops the loop with
-                    // a message but keeps the rows already added.
+                    // as 01.234.567/0001-89. A non-numeric CNPJ, such as an empty one, is listed
+                    // as it is.
                     var row = dtCertificados.Rows.Add(
-                        Convert.ToUInt64(item.CNPJ).ToString(@"00\.000\.000\/0000\-00"),
+                        ulong.TryParse(item.CNPJ, out ulong numero) ? numero.ToString(@"00\.000\.000\/0000\-00") : item.CNPJ,
                         item.RazaoSocial
                         );
                     // The Enter handler casts this Tag back to read the serial, so every row must

@@ -147,9 +147,11 @@ namespace SylaTro
                     return;
 
                 // Reading the bytes first leaves logo.png unlocked on disk.
+                // The image is copied to a Bitmap, which does not need the stream kept open.
                 using (var ms = new MemoryStream(File.ReadAllBytes(logoPath)))
+                using (var imagem = Image.FromStream(ms))
                 {
-                    logoCentral.Image = Image.FromStream(ms);
+                    logoCentral.Image = new Bitmap(imagem);
                 }
 
                 // The custom logo takes the same area as the on-screen keypad, so the keypad is
@@ -1041,6 +1043,8 @@ namespace SylaTro
                     {
                         if (MessageBox.Show("Deseja realmente Cancelar a venda?", "Aviso", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                         {
+                            // As in item cancellation, the totals cover the items cancelled before.
+                            CalculaTotal(true);
                             RegistrarVendaExclui(frm.usuario.id);
                             CaixaLivre();
                         }

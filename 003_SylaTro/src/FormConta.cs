@@ -112,6 +112,9 @@ namespace SylaTro
             }
             catch (Exception ex)
             {
+                // A failed lookup drops the earlier account, as an empty box does.
+                conta = null;
+                txtTitular.Text = "";
                 MessageBox.Show($"Erro: {ex.Message}",
                     "Erro",
                     MessageBoxButtons.OK,

@@ -173,13 +173,20 @@ namespace SylaTro
                 // Nothing is saved when the dialog leaves item null.
                 if (form.item != null)
                 {
-                    var item = form.item;
-                    item.seqcom01 = comanda;
-                    // The returned id is stored on the item before it reaches the grid, because
-                    // ExcluirProduto deletes by seqcom02 taken from the row Tag.
-                    item.seqcom02 = ComandaDAL.AdicionarProdutoComanda(comanda, item, usuario);
+                    try
+                    {
+                        var item = form.item;
+                        item.seqcom01 = comanda;
+                        // The returned id is stored on the item before it reaches the grid, because
+                        // ExcluirProduto deletes by seqcom02 taken from the row Tag.
+                        item.seqcom02 = ComandaDAL.AdicionarProdutoComanda(comanda, item, usuario);
 
-                    ProdutoGrid(item);
+                        ProdutoGrid(item);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show("Erro: " + ex.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                 }
             }
         }

@@ -3,6 +3,7 @@ using SylaTro.Teclados;
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace SylaTro
@@ -98,6 +99,8 @@ namespace SylaTro
         /// </summary>
         private void txtValor_Leave(object sender, EventArgs e)
         {
+            // A pasted number may bring separators; only its digits are kept.
+            txtValor.Text = new string(txtValor.Text.Where(char.IsDigit).ToArray());
             if((txtValor.Text.Length != 11) && (txtValor.Text.Length != 14) && (txtValor.Text.Length > 0))
             {
                 SmakDisplay.MostrarMensagem(SmakDisplay.Centralizar("CPF ou CNPJ informado é invalido"), SmakDisplay.Centralizar("Pressione Enter para continuar"));

@@ -164,10 +164,12 @@ namespace SylaTro
                 decimal percentual;
                 if (decimal.TryParse(this.txtPercentual.Text, out percentual))
                 {
-                    this.pordes = percentual;
                     // Example: total 80.00 at 12.5 gives 10.00. Decimal.Round rounds half to even,
-                    // so total 0.50 at 5 gives 0.025, which becomes 0.02.
-                    this.desconto = Decimal.Round((this.pordes / 100) * this.total, 2);
+                    // so total 0.50 at 5 gives 0.025, which becomes 0.02. An unchanged percentage
+                    // keeps the amount, which may have been typed.
+                    if (percentual != this.pordes)
+                        this.desconto = Decimal.Round((percentual / 100) * this.total, 2);
+                    this.pordes = percentual;
                 }
                 else
                 {

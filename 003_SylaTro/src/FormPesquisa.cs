@@ -111,6 +111,12 @@ namespace SylaTro
                     {
                         MontarProdutos(produtos);
                     }
+                    else
+                    {
+                        // Nothing found clears the earlier rows, so none of them can be returned.
+                        dtProdutos.Enabled = false;
+                        dtProdutos.Rows.Clear();
+                    }
                 }
                 else
                 {

@@ -288,9 +288,8 @@ namespace SylaTro
         funcao = 3;
       else if (this.forma.debito==1)
         funcao = 2;
-      // N2 uses the current culture with group separators, e.g. 1234.5 becomes "1.234,50" under
-      // pt-BR or "1,234.50" under en-US.
-      return Program.tef.StartAndRun(funcao, this.valor.ToString("N2"), this.fiscal, new StepHandler(this.HandlerPadraoTef));
+      // Decimal comma and no group separators, e.g. 1234.5 becomes "1234,50".
+      return Program.tef.StartAndRun(funcao, this.valor.ToString("F2", System.Globalization.CultureInfo.GetCultureInfo("pt-BR")), this.fiscal, new StepHandler(this.HandlerPadraoTef));
     }
 
     /// <summary>

@@ -138,6 +138,24 @@ namespace Pdv.Tests
             Assert.DoesNotContain("LEITE INTEGRAL", Impresso());
         }
 
+        [Fact]
+        public void VendaPagaQueNaoGravaFicaNaTela()
+        {
+            TSM005 caixa = CaixaDAL.AberturaCaixa(UsuarioDAL.BuscarUsuario(3), 0);
+            // O banco local recusa a gravação dos pagamentos da venda.
+            DbUtil_Sqlite.ExecuteNonQuery("DROP TABLE tslv010b");
+
+            Roteiro(() => new FormAutoCaixa(caixa, ""),
+                Passo<FormAutoCaixa>(f => Escanear(f, "7891000315001")),
+                Passo<FormAutoCaixa>(f => Texto(f, "lblItens") == "Itens: 1" && Clicar(f, "btnPagamento")),
+                Passo<FormAutoPagamento>(f => Clicar(f, "btnDebito")),
+                (typeof(MessageBox).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm"), f => { f.BeginInvoke(new Action(f.Close)); return true; }),
+                // O erro fica na tela com a compra, que não se perde.
+                Passo<FormAutoCaixa>(f => { f.BeginInvoke(new Action(f.Close)); return Texto(f, "lblItens") == "Itens: 1"; }));
+
+            Assert.Empty(DbUtil_Sqlite.QueryDapper<TSLV010>("SELECT * FROM tslv010"));
+        }
+
         /// <summary>
         /// Tudo o que saiu na impressora do teste (o spooler substituto grava em bin/spool).
         /// </summary>

@@ -21,7 +21,7 @@ namespace Pdv.Tests
         public readonly string Razao = "EMPRESA TESTE " + Guid.NewGuid().ToString("N").Substring(0, 8);
         private readonly MX.X509Certificate certificado;
 
-        public CertificadoTeste()
+        public CertificadoTeste(string cnpj = Cnpj)
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BancoLocal).TypeHandle);
             // O Mono perde a chave privada do certificado listado quando um número dela começa com
@@ -37,8 +37,8 @@ namespace Pdv.Tests
             var gerador = new MX.X509CertificateBuilder(3)
             {
                 SerialNumber = Guid.NewGuid().ToByteArray(),
-                IssuerName = "CN=" + Razao + ":" + Cnpj,
-                SubjectName = "CN=" + Razao + ":" + Cnpj,
+                IssuerName = "CN=" + Razao + ":" + cnpj,
+                SubjectName = "CN=" + Razao + ":" + cnpj,
                 NotBefore = DateTime.Now.AddDays(-1),
                 NotAfter = DateTime.Now.AddYears(1),
                 SubjectPublicKey = chave

@@ -176,18 +176,32 @@ namespace Pdv.Tests
                 frm.ActiveControl = Controle<DataGridView>(frm, "dtProdutos");
 
                 // F1: o produto pelo código de barras, 2 unidades ao preço do cadastro.
-                roteiro.Quando<FormAdicionarProduto>(f =>
+                Action<FormAdicionarProduto> adicionar = f =>
                 {
                     f.ActiveControl = Controle<TextBox>(f, "txtCodigo");
                     Controle<TextBox>(f, "txtCodigo").Text = "9101";
                     f.ActiveControl = Controle<TextBox>(f, "txtQuant");
                     Controle<TextBox>(f, "txtQuant").Text = "2000";
                     Clicar(f, "btnConfirmar");
-                });
+                };
+                roteiro.Quando(adicionar);
                 Clicar(frm, "btnNovo");
                 var grade = Controle<DataGridView>(frm, "dtProdutos");
                 Assert.Equal("REFRIGERANTE LATA", grade.Rows[0].Cells[1].Value);
                 Assert.Equal(13m.ToString("C2"), Controle<Label>(frm, "lblValorTotal").Text);
+
+                // Com a gravação recusada pelo servidor, o erro aparece e a grade fica como estava.
+                Servidor("RENAME TABLE tscom02 TO tscom02_fora");
+                try
+                {
+                    roteiro.Quando(adicionar).QuandoMensagem();
+                    Clicar(frm, "btnNovo");
+                }
+                finally
+                {
+                    Servidor("RENAME TABLE tscom02_fora TO tscom02");
+                }
+                Assert.Equal(1, grade.Rows.Count);
 
                 // F2: uma das duas unidades vai para a comanda 9102; mais do que a linha tem é recusado.
                 roteiro.Quando<FormTransferenciaProduto>(f =>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using ConfigPdv;
 using Xunit;
@@ -38,6 +39,22 @@ namespace Pdv.Tests
             Assert.Equal(3, lido.portaBalanca);
             // Sem editor: mantido.
             Assert.Equal(3, lido.gavetaPino);
+        }
+
+        [Fact]
+        public void CertificadoSemCnpjNaoImpedeOsOutrosNaLista()
+        {
+            using (var pessoal = new CertificadoTeste(""))
+            using (var empresa = new CertificadoTeste())
+            using (var roteiro = new Roteiro())
+            using (var form = new FormCertificados())
+            {
+                form.Show();
+                var linhas = Campo<DataGridView>(form, "dtCertificados").Rows.Cast<DataGridViewRow>().ToList();
+                Assert.Contains(linhas, l => (string)l.Cells[1].Value == empresa.Razao && (string)l.Cells[0].Value == "12.345.678/0001-95");
+                Assert.Contains(linhas, l => (string)l.Cells[1].Value == pessoal.Razao && (string)l.Cells[0].Value == "");
+                roteiro.Concluir();
+            }
         }
 
         [Fact]

@@ -115,14 +115,19 @@ namespace Pdv.Tests
 
             var caixa = CaixaDAL.AberturaCaixa(usuario, 100m);
             Assert.Equal(caixa.id, CaixaDAL.BuscarAberturaCaixa().id);
+            // A abertura fica com a hora local (o .ci/run roda num fuso em que a data local não é a UTC).
+            Assert.InRange(DbUtil_Sqlite.QueryDapper<TSM005>("SELECT * FROM tsm005").Single().data.Value, DateTime.Now.AddMinutes(-1), DateTime.Now);
             CaixaDAL.SuplementoCaixa(caixa, usuario, 50m, "TROCO");
-            VendaDAL.CriarVenda(new TSLV010 { cupom = "000001", empresa = 1, seqcx = caixa.id, liquido = 320m }, new List<TSLV011>(),
+            VendaDAL.CriarVenda(new TSLV010 { cupom = "000001", empresa = 1, seqcx = caixa.id, liquido = 320m, fiscal = 1, autorizado = 1 }, new List<TSLV011>(),
                 new List<TSLV010B>
                 {
                     new TSLV010B { codigo = 1, descricao = "DINHEIRO", valor = 280m, troco = 20m },
                     new TSLV010B { codigo = 2, descricao = "CARTAO", valor = 40m },
                 });
             CaixaDAL.SangriaCaixa(caixa, usuario, new List<TotCaixa> { new TotCaixa { codigo = 1, descricao = "DINHEIRO", valor = 120m } }, "SANGRIA");
+            // A venda fiscal de hoje (hora local) entra no total do dia.
+            SylaTro.Program.empresa = new TSC008A { id = 1 };
+            Assert.Equal(320m, VendaDAL.TotalVendasFiscal());
 
             // Dinheiro: abertura 100 + suplemento 50 + vendas 280 com troco 20 - sangria 120.
             var totais = CaixaDAL.TotaisCaixa(caixa);

@@ -115,6 +115,51 @@ namespace Pdv.Tests
         }
 
         [Fact]
+        public void PesquisaPorParteDoCodigoDeBarras()
+        {
+            BancoLocal.Recriar();
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003 { id = 1, codbar = "0007891000315001", descpro = "CAFE TORRADO", descpdv = "CAFE TORRADO", preco1 = 15.90m, uni = "UN" }.InsertImport());
+            using (FormPesquisa frm = new FormPesquisa())
+            {
+                frm.Show();
+                var txtValor = Controle<TextBox>(frm, "txtValor");
+                var grade = Controle<DataGridView>(frm, "dtProdutos");
+                // Os dígitos digitados estão no meio do código gravado.
+                txtValor.Text = "78910003";
+                Tecla(frm, "txtValor_KeyDown", txtValor, Keys.Enter);
+                Assert.Equal("CAFE TORRADO", ((TSLC003)grade.Rows.Cast<DataGridViewRow>().Single().Tag).descpro);
+                Tecla(frm, "dtProdutos_KeyDown", grade, Keys.Enter);
+                Assert.Equal(1, frm.produto.id);
+            }
+        }
+
+        [Fact]
+        public void ContaDaSangriaNaoFicaComAAnteriorQuandoABuscaFalha()
+        {
+            BancoLocal.Recriar();
+            DbUtil_Sqlite.ExecuteNonQuery(new TSCI031 { id = 1, codcc = "0000000001", tipo = "CONTA", titular = "BANCO" }.InsertImport());
+            using (FormConta frm = new FormConta())
+            using (var roteiro = new Roteiro())
+            {
+                frm.Show();
+                var txtConta = Controle<TextBox>(frm, "txtConta");
+                frm.ActiveControl = txtConta;
+                txtConta.Text = "1";
+                frm.ActiveControl = Controle<Button>(frm, "btnConfirmar");
+                Assert.Equal("BANCO", frm.conta.titular);
+
+                // Outro código com o banco fora: o erro aparece e a conta anterior não vale.
+                DbUtil_Sqlite.ExecuteNonQuery("DROP TABLE tsci031");
+                roteiro.QuandoMensagem();
+                frm.ActiveControl = txtConta;
+                txtConta.Text = "2";
+                frm.ActiveControl = Controle<Button>(frm, "btnConfirmar");
+                roteiro.Concluir();
+                Assert.Null(frm.conta);
+            }
+        }
+
+        [Fact]
         public void ItemCanceladoFicaNaListaMarcado()
         {
             var produtos = Enumerable.Range(1, 3).Select(i => new TSLV011 { id = i, descricao = "ITEM " + i, quant = 1, unit = i, total = i }).ToList();

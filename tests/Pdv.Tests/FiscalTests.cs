@@ -95,6 +95,36 @@ namespace Pdv.Tests
         }
 
         [Fact]
+        public void CombustivelComAcrescimoArredondadoParaCimaAutorizado()
+        {
+            DbUtil_Sqlite.ExecuteNonQuery(new TSLC003
+            {
+                id = 8, codbar = "0000000000000808", descpro = "GASOLINA COMUM", preco1 = 3.35m, uni = "L", ncm = "27101259", cfop = "5656",
+                cst = "0102", tppis = "07", tpcofinss = "07", cstcbs = "000", cclasstrib = "000001", codanp = "320102001", descanp = "GASOLINA C COMUM"
+            }.InsertImport());
+            // Três linhas de 3,35 com 10% de acréscimo: 1,00 na venda, mas 0,34 por linha.
+            var itens = Enumerable.Range(0, 3).Select(i => ProdutoDAL.BuscarProdutoCodbar("808").ProdutoVenda(1)).ToList();
+            var venda = NFCeManager.EmitirNfce(VendaDAL.CriarVenda(new TSLV010 { empresa = 1, bruto = 10.05m, poracre = 10m, acrescim = 1m, liquido = 11.05m, fiscal = 1, nfce = 1 },
+                itens, new List<TSLV010B> { new TSLV010B { codigo = 1, descricao = "DINHEIRO", valor = 11.05m } }));
+
+            Assert.Equal(1, venda.autorizado);
+            string xml = File.ReadAllText(VendaDAL.BuscarVendaId(venda.id).arqxml);
+            Assert.Contains("<UFCons>SP</UFCons>", xml);
+            Assert.Contains("<vOutro>1.00</vOutro>", xml);
+        }
+
+        [Fact]
+        public void XmlSemArquivoFicaComFalhaNoEnvio()
+        {
+            VendaDAL.CriarVenda(new TSLV010 { empresa = 1, fiscal = 1, autorizado = 1, arqxml = Path.Combine(AppContext.BaseDirectory, "Docs", "nao-existe-nfe.xml") },
+                new List<TSLV011>(), new List<TSLV010B>());
+
+            // Sem o arquivo a nota não vai, e sai da fila para o Reenviar do controle fiscal.
+            UploadXmlDAL.EnviarXmls();
+            Assert.Equal(1, UploadXmlDAL.ContarComFalha());
+        }
+
+        [Fact]
         public void NumeroJaUsadoERecuperadoPelo539()
         {
             // A primeira venda foi autorizada, mas o caixa não gravou o retorno nem avançou a numeração.

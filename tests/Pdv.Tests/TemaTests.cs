@@ -100,10 +100,43 @@ namespace Pdv.Tests
                     Assert.True(frm.confirmado);
                     Assert.Equal(20m, frm.desconto);
                 }
+
+                // Passar de volta pelo percentual sem mudá-lo mantém o valor digitado.
+                using (FormDesconto frm = new FormDesconto(1000m))
+                {
+                    frm.Show();
+                    TextBox percentual = (TextBox)frm.Controls.Find("txtPercentual", true)[0];
+                    TextBox valor = (TextBox)frm.Controls.Find("txtValor", true)[0];
+                    frm.ActiveControl = valor;
+                    valor.Text = "1,23";
+                    frm.ActiveControl = percentual;
+                    Assert.Equal("0,12", percentual.Text);
+                    frm.ActiveControl = valor;
+                    Assert.Equal(1.23m, frm.desconto);
+                }
             }
             finally
             {
                 Thread.CurrentThread.CurrentCulture = cultura;
+            }
+        }
+
+        [Fact]
+        public void CampoComFocoEstilizadoDeNovoVoltaAoFundoNormal()
+        {
+            using (FormDesconto frm = new FormDesconto(80m))
+            {
+                frm.Show();
+                TextBox percentual = (TextBox)frm.Controls.Find("txtPercentual", true)[0];
+                TextBox valor = (TextBox)frm.Controls.Find("txtValor", true)[0];
+                frm.ActiveControl = valor;
+                frm.ActiveControl = percentual;
+                Color normal = valor.BackColor;
+                Assert.NotEqual(normal, percentual.BackColor);
+
+                EstiloPdv.Aplicar(frm);
+                frm.ActiveControl = valor;
+                Assert.Equal(normal, percentual.BackColor);
             }
         }
 

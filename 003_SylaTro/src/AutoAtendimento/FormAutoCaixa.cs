@@ -1143,6 +1143,7 @@ namespace SylaTro.AutoAtendimento
                 f.ShowDialog();
                 if (f.autenticado)
                 {
+                    CalculaTotal(true);
                     RegistrarVendaExclui(f.usuario.id);
                     Close();
                 }
@@ -1170,6 +1171,7 @@ namespace SylaTro.AutoAtendimento
                             // and the screen closes.
                             if (GetProdutos().Count == 0)
                             {
+                                CalculaTotal(true);
                                 RegistrarVendaExclui(f.usuario.id);
                                 Close();
                             }
@@ -1205,8 +1207,8 @@ namespace SylaTro.AutoAtendimento
 
                 Models.Sqlite.TSLV010 venda = new Models.Sqlite.TSLV010();
                 venda.cupom = 1.ToString().PadLeft(6, '0');
-                // The totals come from the last CalculaTotal, which ran before the items were
-                // marked, so they cover the items that were still active.
+                // The totals come from CalculaTotal(true), run by the callers, so they cover every
+                // item, including those cancelled before.
                 venda.bruto = this.valorSubtotal;
                 venda.pordes = 0;
                 venda.desconto = this.valorDesc;
@@ -1238,25 +1240,28 @@ namespace SylaTro.AutoAtendimento
                 }
                 catch (Exception ex)
                 {
-                    new Touch.MessageBoxTouch(
+                    using (var msg = new Touch.MessageBoxTouch(
                            "A venda foi cancelada, mas não foi possível imprimir o cupom de cancelamento." +
                            "\n\nDetalhes: " + ex.Message,
                            "Falha na impressão",
                            MessageBoxButtons.OK
-                       ).ShowDialog();
+                       ))
+                        msg.ShowDialog();
                 }
             }
             catch (Exception ex)
             {
-                new Touch.MessageBoxTouch("Erro: " + ex.Message, "Erro", MessageBoxButtons.OK).ShowDialog();
+                using (var msg = new Touch.MessageBoxTouch("Erro: " + ex.Message, "Erro", MessageBoxButtons.OK))
+                    msg.ShowDialog();
             }
         }
 
 
-        private async Task RegistrarVenda(List<Models.Sqlite.TSLV010B> pagamentos, bool emsat)
+        private async Task<bool> RegistrarVenda(List<Models.Sqlite.TSLV010B> pagamentos, bool emsat)
         {
             // Runs off the UI thread. InvokeUI blocks until each label change or error box has run
-            // on the UI thread.
+            // on the UI thread. Returns false only when the sale was not stored.
+            bool gravada = false;
             await Task.Run(() =>
             {
                 try
@@ -1328,6 +1333,7 @@ namespace SylaTro.AutoAtendimento
                     }
 
                     venda = DAL.VendaDAL.CriarVenda(venda, this.produtos, pagamentos, false);
+                    gravada = true;
 
                     // The stored sale is published before emission and again after it, so
                     // ultimoCupom holds the latest version even if emission throws.
@@ -1357,6 +1363,7 @@ namespace SylaTro.AutoAtendimento
                     InvokeUI(() => MessageBox.Show("Erro: " + ex.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand));
                 }
             });
+            return gravada;
         }
 
         private async void btnPagamento_Click(object sender, EventArgs e)
@@ -1373,7 +1380,12 @@ namespace SylaTro.AutoAtendimento
                 if (pagamento.aprovado)
                 {
                     TelaMsg();               
-                    await RegistrarVenda(pagamento.pagamentos, false);
+                    // A sale that was not stored stays on screen with its items, as in the till.
+                    if (!await RegistrarVenda(pagamento.pagamentos, false))
+                    {
+                        TelaPagamento();
+                        return;
+                    }
 
                     if (Program.cfg.portaBalanca != 0)
                     {

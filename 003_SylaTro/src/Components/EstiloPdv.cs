@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 
@@ -54,6 +55,9 @@ namespace SylaTro.Components
         private static Color NeutroPress => PaletaTema.Aplicar(Color.FromArgb(196, 209, 231));
 
         private static Color CampoReadOnly => PaletaTema.Aplicar(Color.FromArgb(240, 244, 250));
+
+        // Campos que já têm os tratadores de foco.
+        private static readonly ConditionalWeakTable<TextBoxBase, object> CamposEstilizados = new ConditionalWeakTable<TextBoxBase, object>();
 
         // ==================================================================================================
         //  Aplicação
@@ -400,10 +404,15 @@ namespace SylaTro.Components
             // kept.
             if (t.BackColor == SystemColors.Window) { t.BackColor = Superficie; t.ForeColor = Tinta; }
             if (modo == ModoEstilo.Toque) return;
-            // Campo em foco ganha fundo de destaque.
-            Color fundoNormal = t.BackColor;
-            t.Enter += (s, e) => t.BackColor = CampoFoco;
-            t.Leave += (s, e) => t.BackColor = fundoNormal;
+            // Campo em foco ganha fundo de destaque. The handlers and the normal background are
+            // taken once, so styling again while the field has focus keeps them.
+            if (!CamposEstilizados.TryGetValue(t, out _))
+            {
+                CamposEstilizados.Add(t, null);
+                Color fundoNormal = t.BackColor;
+                t.Enter += (s, e) => t.BackColor = CampoFoco;
+                t.Leave += (s, e) => t.BackColor = fundoNormal;
+            }
             if (t.Focused) t.BackColor = CampoFoco;
         }
 

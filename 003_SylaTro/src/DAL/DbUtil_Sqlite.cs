@@ -334,16 +334,16 @@ namespace SylaTro.DAL
 
         /// <summary>
         /// Anything that is not a DateTime, including null, gives the current time in the same
-        /// format.
+        /// format. The time is local, as the sales are stored, with no UTC marker.
         /// </summary>
         public static string GetDateTime(object data = null)
         {
             if (data != null && data is DateTime)
             {
                 var data11 = ((DateTime)data);
-                return data11.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'");
+                return data11.ToString("yyyy-MM-dd'T'HH:mm:ss.fff");
             }
-            return DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'");
+            return DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss.fff");
         }
     }
 }

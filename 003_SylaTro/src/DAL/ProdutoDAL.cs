@@ -28,11 +28,10 @@ namespace SylaTro.DAL
 
         public static List<TSLC003> BuscarProdutosCodbar(string valor)
         {
-            // The padded value is searched as a substring, so it must occur whole within the
-            // stored code.
+            // The typed digits are searched as a substring of the stored (zero-padded) code.
             return DbUtil_Sqlite.QueryDapper<TSLC003>("SELECT * FROM tslc003 WHERE codbar LIKE '%' || @codbar || '%' AND inativo = 0 ORDER BY codbar", new
             {
-                codbar = valor.PadLeft(16, '0')
+                codbar = valor
             });
         }
         public static List<TSLC003> BuscarProdutoDesc(string valor)

@@ -106,9 +106,13 @@ namespace SylaTro.DAL
             {
                 foreach (TSLV010 item in pendentes)
                 {
-                    // Rows without a date or whose file is missing keep their status, so they are
-                    // read again next round. The date is needed for the competence month.
-                    if (item.data == null || !File.Exists(item.arqxml)) continue;
+                    // Rows without a date or whose file is missing are marked as failed, so they do not
+                    // hold back the next rounds. The date is needed for the competence month.
+                    if (item.data == null || !File.Exists(item.arqxml))
+                    {
+                        AtualizarStatus(item, Falhou);
+                        continue;
+                    }
 
                     // Competence is the year and month of the sale date in yyyy-MM form, e.g. a
                     // March sale gives "...-03".

@@ -104,7 +104,7 @@ namespace SylaTro.DAL
         {
             // COALESCE makes the result 0 on a day without matching sales.
             string sql = @"SELECT COALESCE(SUM(liquido), 0) FROM tslv010
-            WHERE exclui <> 'S' AND empresa = @empresa AND fiscal = 1 AND autorizado = 1 AND date(data) = date('now')";
+            WHERE exclui <> 'S' AND empresa = @empresa AND fiscal = 1 AND autorizado = 1 AND date(data) = date('now', 'localtime')";
 
             return DbUtil_Sqlite.ExecuteScalar<decimal>(sql, p =>
             {

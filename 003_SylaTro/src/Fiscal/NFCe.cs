@@ -229,12 +229,12 @@ namespace SylaTro.Fiscal
 
                 // The surcharge is split by the sale's percentage applied to each item's gross
                 // value, and acrescim counts down what is still left to spread. On the last item,
-                // only a positive remainder is added. For example, a surcharge of 1.00 at 10% on
-                // items of 3.33 and 6.67 gives 0.33 and 0.67, with nothing left over.
+                // the remainder, positive or negative, is added. For example, a surcharge of 1.00 at
+                // 10% on items of 3.33 and 6.67 gives 0.33 and 0.67, with nothing left over.
                 decimal valorOutros = decimal.Round(totalBruto * (venda.poracre / 100m), 2);
                 acrescim -= valorOutros;
 
-                if ((contador + 1) >= produtos.Count && acrescim > 0m)
+                if ((contador + 1) >= produtos.Count && acrescim != 0m)
                 {
                     valorOutros += acrescim;
                     acrescim = 0m;
@@ -425,7 +425,7 @@ namespace SylaTro.Fiscal
                         throw new Exception("CODANP inválido");
 
                     pNFe.Combustivel.descANP = item.descanp;
-                    pNFe.Combustivel.UFCons = Program.empresa.coduf;
+                    pNFe.Combustivel.UFCons = Program.empresa.empest;
                     pNFe.Combustivel.pGLP = item.pglp;
                     pNFe.Combustivel.pGNi = item.pgni;
                     pNFe.Combustivel.pGNn = item.pgnn;

@@ -170,7 +170,7 @@ namespace SylaTro.Fiscal
             public const int OpcoesMenu = 21;
             public const int Interrupcao = 23;
             public const int ColetaCampo = 30;
-            public const int ColetaCampoMascarado = 34;
+            public const int ColetaCampoMascarado = 41;
             public const int ColetaCampoMonetario = 34;
             public const int ColetaCodigoBarras = 35;
             public const int DevolveQrCode = 50;

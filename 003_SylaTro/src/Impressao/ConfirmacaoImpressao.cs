@@ -42,8 +42,8 @@ namespace SylaTro.Impressao
             // PodeImprimir returns earlier otherwise.
             if (Program.cfg.modo == 1)
             {
-                var msg = new MessageBoxTouch(mensagem, "Aviso", MessageBoxButtons.YesNo);
-                return msg.ShowDialog() == DialogResult.Yes;
+                using (var msg = new MessageBoxTouch(mensagem, "Aviso", MessageBoxButtons.YesNo))
+                    return msg.ShowDialog() == DialogResult.Yes;
             }
             else
             {

@@ -358,7 +358,8 @@ namespace SylaTro.Impressao
                     item.valor.ToString("N2")
                     .PadLeft(NumeroColunas - desc.Length, ' ');
 
-                bytes.AddRange(EscPos.Text(desc + valorPago + "\n"));
+                // A full-width line wraps on its own, as the header above.
+                bytes.AddRange(EscPos.Text(desc + valorPago));
             }
 
             if (totalTroco != 0)
@@ -403,7 +404,7 @@ namespace SylaTro.Impressao
                 bytes.AddRange(EscPos.BoldOff);
 
                 bytes.AddRange(EscPos.Text(
-                    dataAutorizacao.ToString("dd/MM/yyyy HH:mm:ss")));
+                    dataVenda.ToString("dd/MM/yyyy HH:mm:ss")));
             }
             else
             {
@@ -489,10 +490,9 @@ namespace SylaTro.Impressao
 
             foreach (var item in dadosPrazo.Prazos)
             {
-                // Emission here prefers recpreve over recemiss, and a missing due date falls back
-                // to now. AdicionarDadosPrazoModelo2 uses a different order, so the two models can
-                // print different dates for the same installment.
-                var emissao = item.recpreve ?? item.recemiss ?? DateTime.Now;
+                // Emission prefers recemiss over recpreve, and a missing due date falls back to
+                // now.
+                var emissao = item.recemiss ?? item.recpreve ?? DateTime.Now;
                 var vencimento = item.recvenci ?? item.recpreve ?? DateTime.Now;
 
                 bytes.AddRange(EscPos.Text(

@@ -322,7 +322,7 @@ namespace SylaTro.Touch
 
         public int GetProdutosCount()
         {
-            return produtos.Where(p => p.exclui != "S").ToList().Count;
+            return produtos.Where(p => p.exclui.Trim().ToUpper() != "S").ToList().Count;
         }
 
         protected override void Dispose(bool disposing)
