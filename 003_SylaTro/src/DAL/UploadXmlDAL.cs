@@ -7,7 +7,7 @@ using System.IO;
 namespace SylaTro.DAL
 {
     /// <summary>
-    /// Upload status cycle: rows start at 0, a round moves each sent row to 1 or 2, and
+    /// Upload status cycle: rows start at 0, a round moves each row it reads to 1 or 2, and
     /// ReenviarComFalha moves 2 back to 0.
     /// </summary>
     public static class UploadXmlDAL
