@@ -130,8 +130,7 @@ namespace ACBr.NFCe
             nfe.Validar();
             // Returns the library response without checking its status, so a rejected note is
             // reported to the caller rather than thrown here.
-            var retorno = nfe.Enviar(lote, false, true, false);
-            return retorno;
+            return nfe.Enviar(lote, false, true, false);
         }
 
         public ACBrLib.NFe.CancelamentoNFeResposta CancelarNfce(string chave, string cnpj, int lote)
