@@ -24,7 +24,7 @@ namespace SylaTro
     private FormQrcode formQrcode;
     private FiscalData fiscal;
     private int tipo;
-    private IContainer components = (IContainer)null;
+    private IContainer components = null;
     private Panel pnlCabecalho;
     private Label lblTituloTela;
     private Panel pnlCabecalhoRegua;
@@ -34,7 +34,7 @@ namespace SylaTro
     public FormTef(TSLC005 forma = null, decimal valorPagar = 0, FiscalData fiscal = null, int modo = 1)
     {
       this.InitializeComponent();
-      EstiloPdv.Aplicar((Form)this);
+      EstiloPdv.Aplicar(this);
       this.forma = forma;
       this.valor = valorPagar;
       this.aprovado = false;
@@ -65,7 +65,7 @@ namespace SylaTro
       string linhaPinPad;
       try
       {
-        int pp = await Task.Run<int>((Func<int>) (() => Program.tef.VerificarPinPad()));
+        int pp = await Task.Run<int>(() => Program.tef.VerificarPinPad());
         // 1 means connected, 0 means not found, any other value is a check failure shown with its
         // code.
         if (pp == 1)
@@ -84,13 +84,13 @@ namespace SylaTro
       string linhaSitef;
       try
       {
-        RunResult teste = await Task.Run<RunResult>((Func<RunResult>) (() => this.RodarTesteComunicacao111()));
+        RunResult teste = await Task.Run<RunResult>(() => this.RodarTesteComunicacao111());
         if (teste.Ret == 0)
           linhaSitef = "Comunicação com o SiTef: OK";
         else
         {
           tudoOk = false;
-          string msg = SiTefReturnCodes.GetMessage((int) teste.Ret);
+          string msg = SiTefReturnCodes.GetMessage(teste.Ret);
           linhaSitef = "Comunicação com o SiTef: FALHOU (retorno " + teste.Ret.ToString() + ")" + (string.IsNullOrWhiteSpace(msg) ? "" : "\n" + msg);
         }
       }
@@ -99,7 +99,7 @@ namespace SylaTro
         tudoOk = false;
         linhaSitef = "Comunicação com o SiTef: erro - " + ex.Message;
       }
-      int num = (int) MessageBox.Show(linhaPinPad + "\n\n" + linhaSitef, "Teste do TEF", MessageBoxButtons.OK, tudoOk ? MessageBoxIcon.Asterisk : MessageBoxIcon.Exclamation);
+      MessageBox.Show(linhaPinPad + "\n\n" + linhaSitef, "Teste do TEF", MessageBoxButtons.OK, tudoOk ? MessageBoxIcon.Asterisk : MessageBoxIcon.Exclamation);
       this.Close();
     }
 
@@ -109,9 +109,9 @@ namespace SylaTro
       // The receipt number is the current timestamp, e.g. "20240101093000". Finish(true) is called
       // only when the run returned 0.
       RunResult runResult = Program.tef.StartAndRun(111, "0", fiscal, new StepHandler(this.HandlerPadraoTef));
-      if ((int) runResult.Ret == 0)
+      if (runResult.Ret == 0)
       {
-        int num = (int) Program.tef.Finish(true, fiscal);
+        Program.tef.Finish(true, fiscal);
       }
       return runResult;
     }
@@ -121,10 +121,10 @@ namespace SylaTro
       await Task.Yield();
       try
       {
-        List<PendenciaTef> lista = await Task.Run<List<PendenciaTef>>((Func<List<PendenciaTef>>) (() => this.ExecutarFuncao130()));
+        List<PendenciaTef> lista = await Task.Run<List<PendenciaTef>>(() => this.ExecutarFuncao130());
         if (lista.Count > 0)
         {
-          await Task.Run((Action) (() => this.BeginInvokeUI((Action) (() => this.lblMsg.Text = "Cancelando Transações Pendentes..."))));
+          await Task.Run(() => this.BeginInvokeUI(() => this.lblMsg.Text = "Cancelando Transações Pendentes..."));
           int sucesso = 0;
           int erro = 0;
           foreach (PendenciaTef pendencia in lista)
@@ -140,38 +140,38 @@ namespace SylaTro
             else
             {
               ++erro;
-              int num = (int) MessageBox.Show("Erro ao cancelar pendência TEF.\nCupom: " + pendencia.CupomFiscal + "\nData: " + pendencia.DataFiscal + "\nHora: " + pendencia.HoraFiscal + "\nRetorno: " + finish.ToString() + " - " + SiTefReturnCodes.GetMessage((int) finish), "Erro TEF", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+              MessageBox.Show("Erro ao cancelar pendência TEF.\nCupom: " + pendencia.CupomFiscal + "\nData: " + pendencia.DataFiscal + "\nHora: " + pendencia.HoraFiscal + "\nRetorno: " + finish.ToString() + " - " + SiTefReturnCodes.GetMessage(finish), "Erro TEF", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
           }
           // The summary is shown only when at least one item was cancelled; with an empty list the
           // form just closes.
           if (sucesso > 0)
           {
-            int num = (int) MessageBox.Show("Transações pendentes foram tratadas automaticamente.\nPendências canceladas: " + sucesso.ToString(), "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBox.Show("Transações pendentes foram tratadas automaticamente.\nPendências canceladas: " + sucesso.ToString(), "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
           }
         }
         this.Close();
       }
       catch (Exception ex)
       {
-        int num = (int) MessageBox.Show("Erro consulta pendentes: " + ex.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        MessageBox.Show("Erro consulta pendentes: " + ex.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
         this.Close();
       }
     }
 
     private List<PendenciaTef> ExecutarFuncao130()
     {
-      this.BeginInvokeUI((Action) (() => this.lblMsg.Text = "Consultando Transações Pendentes..."));
+      this.BeginInvokeUI(() => this.lblMsg.Text = "Consultando Transações Pendentes...");
       List<PendenciaTef> pendencias = new List<PendenciaTef>();
       PendenciaTef atual = new PendenciaTef();
       FiscalData fiscal = new FiscalData("", DateTime.Now.ToString("yyyyMMdd"), DateTime.Now.ToString("HHmmss"), Program.cfg.terminal);
-      RunResult runResult = Program.tef.StartAndRun(130, "", fiscal, (StepHandler) (step =>
+      RunResult runResult = Program.tef.StartAndRun(130, "", fiscal, step =>
       {
         // Yes/no questions during this query are answered with "1" automatically, with no operator
         // prompt.
-        if (step.Comando == (byte) 20)
+        if (step.Comando == 20)
           return StepResult.Continue("1");
-        if (step.Comando == (byte) 0)
+        if (step.Comando == 0)
         {
           if (step.TipoCampo == 160)
             atual.CupomFiscal = step.Buffer;
@@ -196,13 +196,13 @@ namespace SylaTro
           }
         }
         return StepResult.Continue("");
-      }));
+      });
       // On a non-zero return the message is shown and whatever was collected so far is still
       // returned.
-      if ((int) runResult.Ret != 0)
+      if (runResult.Ret != 0)
       {
-        string msg = SiTefReturnCodes.GetMessage((int) runResult.Ret);
-        int num = (int) MessageBox.Show("Erro ao consultar pendências: " + msg);
+        string msg = SiTefReturnCodes.GetMessage(runResult.Ret);
+        MessageBox.Show("Erro ao consultar pendências: " + msg);
         return pendencias;
       }
       return pendencias;
@@ -213,24 +213,24 @@ namespace SylaTro
       await Task.Yield();
       try
       {
-        RunResult runResult = await Task.Run<RunResult>((Func<RunResult>) (() => this.RodarAdministrativo110())) ;
-        if ((int) runResult.Ret == 0)
+        RunResult runResult = await Task.Run<RunResult>(() => this.RodarAdministrativo110()) ;
+        if (runResult.Ret == 0)
         {
-          int num1 = (int) MessageBox.Show("Função administrativa TEF finalizada com sucesso.", "TEF", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+          MessageBox.Show("Função administrativa TEF finalizada com sucesso.", "TEF", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         else
         {
-          string message = SiTefReturnCodes.GetMessage((int) runResult.Ret);
+          string message = SiTefReturnCodes.GetMessage(runResult.Ret);
           if (!string.IsNullOrWhiteSpace(message))
           {
-            int num2 = (int) MessageBox.Show(message, "TEF", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBox.Show(message, "TEF", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
           }
         }
         this.Close();
       }
       catch (Exception ex)
       {
-        int num = (int) MessageBox.Show("Erro ao executar função administrativa TEF: " + ex.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        MessageBox.Show("Erro ao executar função administrativa TEF: " + ex.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
         this.Close();
       }
     }
@@ -240,9 +240,9 @@ namespace SylaTro
       FiscalData fiscal = new FiscalData(DateTime.Now.ToString("yyyyMMddHHmmss"), DateTime.Now.ToString("yyyyMMdd"), DateTime.Now.ToString("HHmmss"), Program.cfg.terminal);
       // Same pattern as the communication test: Finish(true) only after a zero return.
       RunResult runResult = Program.tef.StartAndRun(110, "0", fiscal, new StepHandler(this.HandlerPadraoTef));
-      if ((int) runResult.Ret == 0)
+      if (runResult.Ret == 0)
       {
-        int num = (int) Program.tef.Finish(true, fiscal);
+        Program.tef.Finish(true, fiscal);
       }
       return runResult;
     }
@@ -252,8 +252,8 @@ namespace SylaTro
       await Task.Yield();
       try
       {
-        RunResult runResult = await Task.Run<RunResult>((Func<RunResult>) (() => this.RodarTef()));
-        if ((int) runResult.Ret == 0)
+        RunResult runResult = await Task.Run<RunResult>(() => this.RodarTef());
+        if (runResult.Ret == 0)
         {
           // aprovado is read by the caller after the form closes; it is true only for a zero
           // return.
@@ -262,19 +262,19 @@ namespace SylaTro
         else
         {
           this.aprovado = false;
-          string msg = SiTefReturnCodes.GetMessage((int) runResult.Ret);
+          string msg = SiTefReturnCodes.GetMessage(runResult.Ret);
           // The box appears only when the code has a known message, but it shows the last text
           // from the run, not that message.
           if (!string.IsNullOrWhiteSpace(msg))
           {
-            int num = (int) MessageBox.Show(runResult.LastText, "TEF", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBox.Show(runResult.LastText, "TEF", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
           }
         }
         this.Close();
       }
       catch (Exception ex)
       {
-        int num = (int) MessageBox.Show("Erro Realiza Transacao: " + ex.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        MessageBox.Show("Erro Realiza Transacao: " + ex.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
         this.aprovado = false;
         this.Close();
       }
@@ -313,11 +313,11 @@ namespace SylaTro
         // the display.
         case 1:
         case 3:
-          this.BeginInvokeUI((Action) (() => this.lblMsg.Text = step.Buffer));
-          SmakDisplay.MostrarMensagem((string) null, SmakDisplay.Centralizar(step.Buffer));
+          this.BeginInvokeUI(() => this.lblMsg.Text = step.Buffer);
+          SmakDisplay.MostrarMensagem(null, SmakDisplay.Centralizar(step.Buffer));
           return StepResult.Continue("");
         case 2:
-          SmakDisplay.MostrarMensagem((string) null, SmakDisplay.Centralizar(step.Buffer));
+          SmakDisplay.MostrarMensagem(null, SmakDisplay.Centralizar(step.Buffer));
           return StepResult.Continue("");
         case 4:
           // The title is kept until a menu command uses it, and cleared by command 14.
@@ -326,22 +326,22 @@ namespace SylaTro
         case 11:
         // 11 and 13 clear both the form message and the display; 12 clears only the display.
         case 13:
-          this.BeginInvokeUI((Action) (() => this.lblMsg.Text = ""));
-          SmakDisplay.MostrarMensagem((string) null, "");
+          this.BeginInvokeUI(() => this.lblMsg.Text = "");
+          SmakDisplay.MostrarMensagem(null, "");
           return StepResult.Continue("");
         case 12:
-          SmakDisplay.MostrarMensagem((string) null, "");
+          SmakDisplay.MostrarMensagem(null, "");
           return StepResult.Continue("");
         case 14:
           this.menuTitulo = "";
           return StepResult.Continue("");
         case 15:
-          this.BeginInvokeUI((Action) (() => this.lblCabecalho.Text = step.Buffer));
-          SmakDisplay.MostrarMensagem(SmakDisplay.Centralizar(step.Buffer), (string) null);
+          this.BeginInvokeUI(() => this.lblCabecalho.Text = step.Buffer);
+          SmakDisplay.MostrarMensagem(SmakDisplay.Centralizar(step.Buffer), null);
           return StepResult.Continue("");
         case 16:
-          this.BeginInvokeUI((Action) (() => this.lblCabecalho.Text = ""));
-          SmakDisplay.MostrarMensagem("", (string) null);
+          this.BeginInvokeUI(() => this.lblCabecalho.Text = "");
+          SmakDisplay.MostrarMensagem("", null);
           return StepResult.Continue("");
         case 20:
           return this.TratarSimNao(step);
@@ -392,20 +392,20 @@ namespace SylaTro
 
     private StepResult TratarMenuTef(ContinueStep step)
     {
-      SmakDisplay.MostrarMensagem((string) null, SmakDisplay.Centralizar(this.menuTitulo));
+      SmakDisplay.MostrarMensagem(null, SmakDisplay.Centralizar(this.menuTitulo));
       // InvokeUI blocks the worker until the dialog closes, because the step answer depends on the
       // choice. A selection is used even if the dialog did not return OK; only a blank result
       // aborts.
-      string opcao = this.InvokeUI<string>((Func<string>) (() =>
+      string opcao = this.InvokeUI<string>(() =>
       {
         using (FormOpcoesTef formOpcoesTef = new FormOpcoesTef(this.menuTitulo, step.Buffer))
         {
-          if (formOpcoesTef.ShowDialog((IWin32Window) this) != DialogResult.OK && string.IsNullOrWhiteSpace(formOpcoesTef.selecionado))
+          if (formOpcoesTef.ShowDialog(this) != DialogResult.OK && string.IsNullOrWhiteSpace(formOpcoesTef.selecionado))
             return "";
           return formOpcoesTef.selecionado;
         }
-      }));
-      SmakDisplay.MostrarMensagem((string) null, "");
+      });
+      SmakDisplay.MostrarMensagem(null, "");
       if (string.IsNullOrWhiteSpace(opcao))
         return StepResult.Abort("");
       return StepResult.Continue(opcao);
@@ -414,13 +414,13 @@ namespace SylaTro
     private StepResult TratarSimNao(ContinueStep step)
     {
       // Yes is sent as "0" and No as "1".
-      return StepResult.Continue(this.InvokeUI<bool>((Func<bool>) (() => MessageBox.Show((IWin32Window) this, step.Buffer, "Pergunta TEF", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)) ? "0" : "1");
+      return StepResult.Continue(this.InvokeUI<bool>(() => MessageBox.Show(this, step.Buffer, "Pergunta TEF", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) ? "0" : "1");
     }
 
     private StepResult TratarQrCode(ContinueStep step)
     {
       string qrcode = step.Buffer;
-      this.BeginInvokeUI((Action) (() =>
+      this.BeginInvokeUI(() =>
       {
         // Any QR window still open is closed first, so at most one exists and its cancel handler
         // is wired once.
@@ -428,28 +428,28 @@ namespace SylaTro
         {
           this.formQrcode.Close();
           this.formQrcode.Dispose();
-          this.formQrcode = (FormQrcode) null;
+          this.formQrcode = null;
         }
         this.formQrcode = new FormQrcode();
         this.formQrcode.TopMost = true;
         this.formQrcode.AoCancelar = new EventHandler(this.CancelarQrcode);
-        this.formQrcode.Show((IWin32Window) this);
+        this.formQrcode.Show(this);
         this.formQrcode.SetQr(qrcode);
-      }));
+      });
       return StepResult.Continue("");
     }
 
     private StepResult RemoverQrCode()
     {
-      this.BeginInvokeUI((Action) (() =>
+      this.BeginInvokeUI(() =>
       {
         if (this.formQrcode != null)
         {
           this.formQrcode.Close();
           this.formQrcode.Dispose();
-          this.formQrcode = (FormQrcode) null;
+          this.formQrcode = null;
         }
-      }));
+      });
       return StepResult.Continue("");
     }
 
@@ -473,28 +473,28 @@ namespace SylaTro
 
     private string ColetarSenhaSupervisor(ContinueStep step)
     {
-      return this.InvokeUI<string>((Func<string>) (() =>
+      return this.InvokeUI<string>(() =>
       {
         using (FormSenhaSupervisor formSenhaSupervisor = new FormSenhaSupervisor())
         {
-          if (formSenhaSupervisor.ShowDialog((IWin32Window) this) != DialogResult.OK)
+          if (formSenhaSupervisor.ShowDialog(this) != DialogResult.OK)
             return "";
           return formSenhaSupervisor.Senha;
         }
-      }));
+      });
     }
 
     private string ColetarCampoGenerico(ContinueStep step)
     {
-      return this.InvokeUI<string>((Func<string>) (() =>
+      return this.InvokeUI<string>(() =>
       {
         using (FormColetaTef formColetaTef = new FormColetaTef(step.Buffer, step.TamMinimo, step.TamMaximo, false))
         {
-          if (formColetaTef.ShowDialog((IWin32Window) this) != DialogResult.OK)
+          if (formColetaTef.ShowDialog(this) != DialogResult.OK)
             return "";
           return formColetaTef.Valor;
         }
-      }));
+      });
     }
 
     private void CancelarQrcode(object sender, EventArgs e)
@@ -504,7 +504,7 @@ namespace SylaTro
       this.abortar = true;
       this.formQrcode?.Close();
       this.formQrcode?.Dispose();
-      this.formQrcode = (FormQrcode) null;
+      this.formQrcode = null;
     }
 
     private void FormTef_KeyDown(object sender, KeyEventArgs e)
@@ -532,7 +532,7 @@ namespace SylaTro
       // Runs inline when already on the UI thread or before the handle exists; otherwise posts
       // without waiting.
       if (this.IsHandleCreated && this.InvokeRequired)
-        this.BeginInvoke((Delegate) a);
+        this.BeginInvoke(a);
       else
         a();
     }
@@ -541,7 +541,7 @@ namespace SylaTro
     {
       // Waits for the UI thread and returns its result, which the dialog-based steps need.
       if (this.IsHandleCreated && this.InvokeRequired)
-        return (T) this.Invoke((Delegate) f);
+        return (T) this.Invoke(f);
       return f();
     }
 
@@ -549,7 +549,7 @@ namespace SylaTro
     {
       // Clears the customer display before the first step writes to it.
       SmakDisplay.Limpar();
-      SmakDisplay.MostrarMensagem((string) null, SmakDisplay.Centralizar("Inicializando TEF"));
+      SmakDisplay.MostrarMensagem(null, SmakDisplay.Centralizar("Inicializando TEF"));
     }
 
     protected override void Dispose(bool disposing)
@@ -612,8 +612,8 @@ namespace SylaTro
       this.AutoScaleMode = AutoScaleMode.Font;
       this.ClientSize = new Size(479, 225);
       this.ControlBox = false;
-      this.Controls.Add((Control) this.lblCabecalho);
-      this.Controls.Add((Control) this.lblMsg);
+      this.Controls.Add(this.lblCabecalho);
+      this.Controls.Add(this.lblMsg);
       this.Controls.Add(this.pnlCabecalho);
       this.Font = new System.Drawing.Font("Segoe UI", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
       this.FormBorderStyle = FormBorderStyle.None;
