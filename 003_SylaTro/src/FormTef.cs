@@ -169,9 +169,9 @@ namespace SylaTro
       {
         // Yes/no questions during this query are answered with "1" automatically, with no operator
         // prompt.
-        if (step.Comando == 20)
+        if (step.Comando == Command.SimNao)
           return StepResult.Continue("1");
-        if (step.Comando == 0)
+        if (step.Comando == Command.DevolveDado)
         {
           if (step.TipoCampo == 160)
             atual.CupomFiscal = step.Buffer;
@@ -307,53 +307,53 @@ namespace SylaTro
       }
       switch (step.Comando)
       {
-        case 0:
+        case Command.DevolveDado:
           return this.TratarDevolveDado(step);
         // Commands 1 and 3 go to both the form and the customer display; command 2 goes only to
         // the display.
-        case 1:
-        case 3:
+        case Command.MsgOperador:
+        case Command.MsgAmbos:
           this.BeginInvokeUI(() => this.lblMsg.Text = step.Buffer);
           SmakDisplay.MostrarMensagem(null, SmakDisplay.Centralizar(step.Buffer));
           return StepResult.Continue("");
-        case 2:
+        case Command.MsgCliente:
           SmakDisplay.MostrarMensagem(null, SmakDisplay.Centralizar(step.Buffer));
           return StepResult.Continue("");
-        case 4:
+        case Command.TituloMenu:
           // The title is kept until a menu command uses it, and cleared by command 14.
           this.menuTitulo = step.Buffer;
           return StepResult.Continue("");
-        case 11:
+        case Command.RemoverMsgOperador:
         // 11 and 13 clear both the form message and the display; 12 clears only the display.
-        case 13:
+        case Command.RemoverMsgAmbos:
           this.BeginInvokeUI(() => this.lblMsg.Text = "");
           SmakDisplay.MostrarMensagem(null, "");
           return StepResult.Continue("");
-        case 12:
+        case Command.RemoverMsgCliente:
           SmakDisplay.MostrarMensagem(null, "");
           return StepResult.Continue("");
-        case 14:
+        case Command.LimpaTituloMenu:
           this.menuTitulo = "";
           return StepResult.Continue("");
-        case 15:
+        case Command.Cabecalho:
           this.BeginInvokeUI(() => this.lblCabecalho.Text = step.Buffer);
           SmakDisplay.MostrarMensagem(SmakDisplay.Centralizar(step.Buffer), null);
           return StepResult.Continue("");
-        case 16:
+        case Command.RemoveCabecalho:
           this.BeginInvokeUI(() => this.lblCabecalho.Text = "");
           SmakDisplay.MostrarMensagem("", null);
           return StepResult.Continue("");
-        case 20:
+        case Command.SimNao:
           return this.TratarSimNao(step);
-        case 21:
+        case Command.OpcoesMenu:
           return this.TratarMenuTef(step);
-        case 30:
-        case 34:
-        case 35:
+        case Command.ColetaCampo:
+        case Command.ColetaCampoMonetario:
+        case Command.ColetaCodigoBarras:
           return this.TratarColetaCampo(step);
-        case 50:
+        case Command.DevolveQrCode:
           return this.TratarQrCode(step);
-        case 51:
+        case Command.RemoveQrCode:
           return this.RemoverQrCode();
         default:
           return StepResult.Continue("");
