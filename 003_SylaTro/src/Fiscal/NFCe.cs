@@ -93,11 +93,11 @@ namespace SylaTro.Fiscal
             // block reads the accumulators they fill. Moving them after the initializer would
             // write zero totals.
             List<ProdutoNFe> produtosIni = CarregarProdutos();
-            List<PagamentoNFe> pagementosIni = CarregarPagamentos();
+            List<PagamentoNFe> pagamentosIni = CarregarPagamentos();
 
             int ambienteFiscal = Program.cfg.ambientefiscal;
             // vNF comes from the sale's stored net value and is not recomputed from the items.
-            var iNformeNFC = new NotaFiscal()
+            var nota = new NotaFiscal()
             {
                 Identificacao =
                 {
@@ -171,10 +171,10 @@ namespace SylaTro.Fiscal
                 },
             };
 
-            iNformeNFC.Produtos.AddRange(produtosIni);
-            iNformeNFC.Pagamentos.AddRange(pagementosIni);
+            nota.Produtos.AddRange(produtosIni);
+            nota.Pagamentos.AddRange(pagamentosIni);
 
-            return iNformeNFC;
+            return nota;
         }
 
         private List<ProdutoNFe> CarregarProdutos()
@@ -248,14 +248,14 @@ namespace SylaTro.Fiscal
 
                 // The base is reduced by the reducao percentage. For example, a total of 100.00
                 // with a reduction of 40 gives 60.00. The base is zero when the ICMS rate is zero.
-                decimal vic = codTribIcms && item.aliicms > 0m ? (item.reducao > 0 ? item.total - (item.total * (item.reducao / 100m)) : item.total) : 0m;
+                decimal vBcIcms = codTribIcms && item.aliicms > 0m ? (item.reducao > 0 ? item.total - (item.total * (item.reducao / 100m)) : item.total) : 0m;
                 decimal vIcm = 0m;
 
                 if (codTribIcms)
                 {
-                    vIcm = decimal.Round(vic * (item.aliicms / 100m), 2);
+                    vIcm = decimal.Round(vBcIcms * (item.aliicms / 100m), 2);
                     vIcmsTotal += vIcm;
-                    vBcTotal += vic;
+                    vBcTotal += vBcIcms;
                 }
 
                 // CST de PIS 04 a 09 não somam nos totais de PIS e COFINS
@@ -268,7 +268,7 @@ namespace SylaTro.Fiscal
                 {
                     // When ICMS applies, the PIS base is the net total minus the item's ICMS. For
                     // example, 100.00 − 18.00 = 82.00, and at a PIS rate of 1.65 that gives 1.35.
-                    if (vic > 0m)
+                    if (vBcIcms > 0m)
                     {
                         vbpis -= vIcm;
                     }
@@ -288,7 +288,7 @@ namespace SylaTro.Fiscal
 
                 if (item.pcof > 0m)
                 {
-                    if (vic > 0m)
+                    if (vBcIcms > 0m)
                     {
                         vBcofins -= vIcm;
                     }
@@ -304,18 +304,18 @@ namespace SylaTro.Fiscal
 
                 // Reforma tributária: alíquotas/redutor/base do IBS e CBS (NT 2025.002)
                 decimal alicbs  = item.alicbs  > 0m ? item.alicbs  : 0m;
-                decimal  valorIbsUF = item.ibsuf  > 0m ? item.ibsuf  : 0m;
-                decimal  valorIbsMun = item.ibsmun > 0m ? item.ibsmun : 0m;
+                decimal  aliIbsUF = item.ibsuf  > 0m ? item.ibsuf  : 0m;
+                decimal  aliIbsMun = item.ibsmun > 0m ? item.ibsmun : 0m;
 
                 // The reduction percentages lower the rates before the values are computed. For
                 // example, a CBS rate of 0.9 with a reduction of 60 becomes 0.36.
                 if (item.redalicbs > 0m) alicbs  *= 1.0m - item.redalicbs / 100m;
-                if (item.redaliibs > 0m) valorIbsUF *= 1.0m - item.redaliibs / 100m;
-                if (item.redaliibs > 0m) valorIbsMun *= 1.0m - item.redaliibs / 100m;
+                if (item.redaliibs > 0m) aliIbsUF *= 1.0m - item.redaliibs / 100m;
+                if (item.redaliibs > 0m) aliIbsMun *= 1.0m - item.redaliibs / 100m;
 
                 // The item's total becomes the IBS/CBS base only when at least one effective rate
                 // is nonzero. Negative rates were already turned into zero above.
-                decimal vBcIbsCbsItem = (alicbs != 0m || valorIbsMun != 0m || valorIbsUF != 0m)
+                decimal vBcIbsCbsItem = (alicbs != 0m || aliIbsMun != 0m || aliIbsUF != 0m)
                                           ? item.total : 0m;
                 vBcIbsCbs += vBcIbsCbsItem;
 
@@ -324,8 +324,8 @@ namespace SylaTro.Fiscal
                 decimal vIbsMunItem = 0m;
 
                 if (alicbs != 0m)    vCbs      = decimal.Round(vBcIbsCbsItem * (alicbs      / 100m), 2);
-                if (valorIbsUF != 0m) vIbsUfItem = decimal.Round(vBcIbsCbsItem * (valorIbsUF / 100m), 2);
-                if (valorIbsMun != 0m) vIbsMunItem = decimal.Round(vBcIbsCbsItem * (valorIbsMun / 100m), 2);
+                if (aliIbsUF != 0m) vIbsUfItem = decimal.Round(vBcIbsCbsItem * (aliIbsUF / 100m), 2);
+                if (aliIbsMun != 0m) vIbsMunItem = decimal.Round(vBcIbsCbsItem * (aliIbsMun / 100m), 2);
 
                 vCbsTotal    += vCbs;
                 vIbsUfTotal  += vIbsUfItem;
@@ -357,7 +357,7 @@ namespace SylaTro.Fiscal
                         CST = crt == "3" ? ConversorFiscalAcbr.ConverterCstIcms(cstIcms) : 0,
                         CSOSN = crt == "1" ? ConversorFiscalAcbr.ConverterCsosn(cstIcms) : 0,
                         modBCST = ACBrLib.NFe.DeterminacaoBaseIcmsST.dbisMargemValorAgregado,
-                        vBC = vic,
+                        vBC = vBcIcms,
                         vICMS = vIcm,
                         pICMS = item.aliicms,
                         pRedBC = item.reducao,
@@ -408,9 +408,9 @@ namespace SylaTro.Fiscal
                 if (item.cstcbs.Trim() == "200")
                 {
                     pNFe.IBSCBS.gIBSCBS.gIBSMun.pRedAliq = item.redaliibs;
-                    pNFe.IBSCBS.gIBSCBS.gIBSMun.pAliqEfet = valorIbsMun;
+                    pNFe.IBSCBS.gIBSCBS.gIBSMun.pAliqEfet = aliIbsMun;
                     pNFe.IBSCBS.gIBSCBS.gIBSUF.pRedAliq = item.redaliibs;
-                    pNFe.IBSCBS.gIBSCBS.gIBSUF.pAliqEfet = valorIbsUF;
+                    pNFe.IBSCBS.gIBSCBS.gIBSUF.pAliqEfet = aliIbsUF;
                     pNFe.IBSCBS.gIBSCBS.gCBS.pRedAliq = item.redalicbs;
                     pNFe.IBSCBS.gIBSCBS.gCBS.pAliqEfet = alicbs;
                 }
