@@ -21,11 +21,11 @@ namespace SylaTro.Fiscal
         /// Never throws. Blank input or any exception returns the object as filled so far, so every
         /// flag stays false when loading fails.
         /// </summary>
-        public static RetornoQrCodeNfce ObterQrCodeSeAutorizado(string xml)
+        public static RetornoQrCodeNfce ObterQrCodeSeAutorizado(string caminhoXml)
         {
             var ret = new RetornoQrCodeNfce();
 
-            if (string.IsNullOrWhiteSpace(xml))
+            if (string.IsNullOrWhiteSpace(caminhoXml))
                 return ret;
 
             try
@@ -39,7 +39,7 @@ namespace SylaTro.Fiscal
                 };
                 // A DOCTYPE makes the reader throw, which lands in the catch with XmlValido left
                 // false.
-                using (XmlReader reader = XmlReader.Create(xml, settings))
+                using (XmlReader reader = XmlReader.Create(caminhoXml, settings))
                 {
                     doc = XDocument.Load(reader);
                 }
