@@ -49,7 +49,7 @@ namespace SylaTro
       if (this.tipo == 0)
         this.RealizaTransacao();
       if (this.tipo == 1)
-        this.ConsultaPendetes();
+        this.ConsultaPendentes();
       if (this.tipo == 2)
         this.ExecutarAdministrativo110();
       if (this.tipo == 3)
@@ -116,7 +116,7 @@ namespace SylaTro
       return runResult;
     }
 
-    private async void ConsultaPendetes()
+    private async void ConsultaPendentes()
     {
       await Task.Yield();
       try
