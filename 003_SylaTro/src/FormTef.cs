@@ -568,14 +568,14 @@ namespace SylaTro
       this.lblCabecalho = new Label();
       this.pnlCabecalho.SuspendLayout();
       this.SuspendLayout();
-      this.lblMsg.Font = new Font("Segoe UI Semibold", 12f, FontStyle.Bold, GraphicsUnit.Point, (byte) 0);
+      this.lblMsg.Font = new Font("Segoe UI Semibold", 12f, FontStyle.Bold, GraphicsUnit.Point, 0);
       this.lblMsg.Location = new Point(12, 92);
       this.lblMsg.Name = "lblMsg";
       this.lblMsg.Size = new Size(455, 124);
       this.lblMsg.TabIndex = 0;
       this.lblMsg.Text = "Inicializando TEF...";
       this.lblMsg.TextAlign = ContentAlignment.MiddleCenter;
-      this.lblCabecalho.Font = new Font("Segoe UI Semibold", 12f, FontStyle.Bold, GraphicsUnit.Point, (byte) 0);
+      this.lblCabecalho.Font = new Font("Segoe UI Semibold", 12f, FontStyle.Bold, GraphicsUnit.Point, 0);
       this.lblCabecalho.Location = new Point(12, 61);
       this.lblCabecalho.Name = "lblCabecalho";
       this.lblCabecalho.Size = new Size(455, 31);
