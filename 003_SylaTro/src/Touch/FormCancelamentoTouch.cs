@@ -296,10 +296,10 @@ namespace SylaTro.Touch
         {
             if (dtProdutos.SelectedRows.Count > 0)
             {
-                var row = (TSLV011)dtProdutos.SelectedRows[0].Tag;
+                var produto = (TSLV011)dtProdutos.SelectedRows[0].Tag;
 
                 // Matches by id; if ids repeat, only the first match is marked.
-                int index = produtos.FindIndex(p => p.id == row.id);
+                int index = produtos.FindIndex(p => p.id == produto.id);
                 if (index != -1)
                 {
                     // Marcar como excluído na lista original
