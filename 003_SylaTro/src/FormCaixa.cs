@@ -28,7 +28,7 @@ namespace SylaTro
         private static readonly Font FonteGridCabecalho = new Font("Segoe UI", 12f, FontStyle.Bold);
 
         private readonly SincronizadorPdv sincronizador = new SincronizadorPdv();
-        private Timer t1;
+        private Timer relogio;
         /// <summary>
         /// Quantity for the next item. Every add, and every failed add, sets it back to 1.
         /// </summary>
@@ -244,10 +244,10 @@ namespace SylaTro
 
         private void TimerHora()
         {
-            t1 = new Timer();
-            t1.Interval = (1000) * (1);
-            t1.Tick += new EventHandler(T1_Tick);
-            t1.Start();
+            relogio = new Timer();
+            relogio.Interval = (1000) * (1);
+            relogio.Tick += new EventHandler(Relogio_Tick);
+            relogio.Start();
         }
 
         private void Inicializar()
@@ -374,7 +374,7 @@ namespace SylaTro
             }
         }
 
-        private void T1_Tick(object sender, EventArgs e)
+        private void Relogio_Tick(object sender, EventArgs e)
         {
             lblData.Text = DateTime.Now.ToString("HH:mm:ss");
         }
@@ -670,7 +670,7 @@ namespace SylaTro
 
                                 if (codigo[2] == "T")
                                 {
-                                    decimal valorTotal = decimal.Parse(codigo[1], CulturaBalanca);
+                                    decimal valorEtiqueta = decimal.Parse(codigo[1], CulturaBalanca);
                                     if (produto.preco1 <= 0)
                                     {
                                         throw new InvalidOperationException("O preço do produto deve ser maior que zero para calcular o peso.");
@@ -679,7 +679,7 @@ namespace SylaTro
                                     // 0,500. It is rounded to three places with halves away from
                                     // zero, matching the N3 quantity shown on the grid and
                                     // display.
-                                    decimal pesoCalculado = Math.Round(valorTotal / produto.preco1, 3, MidpointRounding.AwayFromZero);
+                                    decimal pesoCalculado = Math.Round(valorEtiqueta / produto.preco1, 3, MidpointRounding.AwayFromZero);
                                     quant = pesoCalculado;
                                 }
                                 else if (codigo[2] == "P")
@@ -765,12 +765,12 @@ namespace SylaTro
                         {
                             if (Program.cfg.perguntaCpf == 0)
                             {
-                                using (FormCpf cpf = new FormCpf())
+                                using (FormCpf formCpf = new FormCpf())
                                 {
-                                    cpf.ShowDialog();
-                                    if (cpf.valor.Length > 0)
+                                    formCpf.ShowDialog();
+                                    if (formCpf.valor.Length > 0)
                                     {
-                                        this.cpf = cpf.valor;
+                                        this.cpf = formCpf.valor;
                                     }
                                 }
                             }
@@ -2805,8 +2805,8 @@ namespace SylaTro
                 SmakDisplay.Limpar();
                 SmakDisplay.Finalizar();
             }
-            t1?.Stop();
-            t1?.Dispose();
+            relogio?.Stop();
+            relogio?.Dispose();
             sincronizador.Encerrar();
             if (desligarAoFechar)
                 DesligarComputador();
