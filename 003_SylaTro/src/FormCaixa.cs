@@ -315,7 +315,7 @@ namespace SylaTro
             dtProdutos.Columns[4].Visible = false;
 
             // Descrição com espaço próprio e valores sempre completos.
-            dtProdutos.Columns[2].MinimumWidth = 170;
+            dtProdutos.Columns[2].MinimumWidth = MinimoDescricao;
             dtProdutos.Columns[5].MinimumWidth = 105;
             dtProdutos.Columns[6].MinimumWidth = 105;
             // Row height follows the 13 pt font plus 12 px, and is never below 32.
