@@ -13,8 +13,8 @@ namespace SylaTro.AutoAtendimento
 {
     public class FormAutoCaixa : Form
     {
-        private System.Windows.Forms.Timer t1;
-        private System.Windows.Forms.Timer t2;
+        private System.Windows.Forms.Timer relogio;
+        private System.Windows.Forms.Timer inatividade;
 
 
         private Models.Sqlite.TSM005 caixa;
@@ -76,10 +76,10 @@ namespace SylaTro.AutoAtendimento
 
         private void TimerInatividade()
         {
-            t2 = new System.Windows.Forms.Timer();
-            t2.Interval = 60000;
-            t2.Tick += T2_Tick;
-            t2.Enabled = true;
+            inatividade = new System.Windows.Forms.Timer();
+            inatividade.Interval = 60000;
+            inatividade.Tick += Inatividade_Tick;
+            inatividade.Enabled = true;
         }
 
         private void TelaPagamento()
@@ -98,9 +98,9 @@ namespace SylaTro.AutoAtendimento
         /// This timer fires only once, 60 s after opening. It closes the screen only if nothing was
         /// scanned, and nothing in this file turns it back on.
         /// </summary>
-        private void T2_Tick(object sender, EventArgs e)
+        private void Inatividade_Tick(object sender, EventArgs e)
         {
-            t2.Enabled = false;
+            inatividade.Enabled = false;
             if (produtos.Count == 0)
             {
                 Close();
@@ -109,13 +109,13 @@ namespace SylaTro.AutoAtendimento
 
         private void TimerHora()
         {
-            t1 = new System.Windows.Forms.Timer();
-            t1.Interval = 1000;
-            t1.Tick += T1_Tick;
-            t1.Start();
+            relogio = new System.Windows.Forms.Timer();
+            relogio.Interval = 1000;
+            relogio.Tick += Relogio_Tick;
+            relogio.Start();
         }
 
-        private void T1_Tick(object sender, EventArgs e)
+        private void Relogio_Tick(object sender, EventArgs e)
         {
             lblHora.Text = DateTime.Now.ToString("HH:mm:ss");
         }
@@ -1463,11 +1463,11 @@ namespace SylaTro.AutoAtendimento
         /// </summary>
         private void FormAutoCaixa_FormClosing(object sender, FormClosingEventArgs e)
         {
-            t1?.Stop();
-            t1?.Dispose();
+            relogio?.Stop();
+            relogio?.Dispose();
 
-            t2?.Stop();
-            t2?.Dispose();
+            inatividade?.Stop();
+            inatividade?.Dispose();
 
             _leitor?.Dispose();
         }
