@@ -469,21 +469,21 @@ namespace SylaTro.AutoAtendimento
                     {
                         if (codbar[0] == '2' && Program.cfg.balanca == 1 && codbar.Length == 13)
                         {
-                            String[] cd = PegaCodigoBalanca(codbar);
-                            if (cd == null)
+                            String[] codigoBalanca = PegaCodigoBalanca(codbar);
+                            if (codigoBalanca == null)
                             {
                                 throw new InvalidOperationException("Tipo de balança " + Program.cfg.tipoBalanca + " não é reconhecido. Verifique a configuração do PDV.");
                             }
                             else
                             {
-                                produto = DAL.ProdutoDAL.BuscarProdutoCodbar(cd[0]);
+                                produto = DAL.ProdutoDAL.BuscarProdutoCodbar(codigoBalanca[0]);
                                 if (produto != null)
                                 {
-                                    if (cd[2] == "T")
+                                    if (codigoBalanca[2] == "T")
                                     {
                                         // The label value carries a comma decimal separator, so it
                                         // is parsed with pt-BR culture.
-                                        decimal valor = decimal.Parse(cd[1], CulturaBalanca);
+                                        decimal valor = decimal.Parse(codigoBalanca[1], CulturaBalanca);
                                         // Guards the division below against a zero or negative
                                         // price.
                                         if (produto.preco1 <= 0)
@@ -502,9 +502,9 @@ namespace SylaTro.AutoAtendimento
                                         }
                                         this.quant = qtd;
                                     }
-                                    else if (cd[2] == "P")
+                                    else if (codigoBalanca[2] == "P")
                                     {
-                                        decimal peso = decimal.Parse(cd[1], CulturaBalanca);
+                                        decimal peso = decimal.Parse(codigoBalanca[1], CulturaBalanca);
                                         this.quant = peso;
                                     }
                                 }
@@ -517,10 +517,10 @@ namespace SylaTro.AutoAtendimento
                     }
                     if (produto != null)
                     {
-                        Models.Sqlite.TSLV011 p = produto.ProdutoVenda(this.quant);
+                        Models.Sqlite.TSLV011 prodVenda = produto.ProdutoVenda(this.quant);
                         // Ids count every item in the list, including items already cancelled, so
                         // numbering never repeats within a sale.
-                        p.id = this.produtos.Count + 1;
+                        prodVenda.id = this.produtos.Count + 1;
 
                         // The grid and payment button stay hidden until the first item is added.
                         if (this.produtos.Count == 0)
@@ -529,14 +529,14 @@ namespace SylaTro.AutoAtendimento
                             btnPagamento.Visible = true;
                         }
 
-                        this.produtos.Add(p);
+                        this.produtos.Add(prodVenda);
 
-                        ProdutoGrid(p);
+                        ProdutoGrid(prodVenda);
 
                         // A port of 0 turns off the scale check.
                         if (Program.cfg.portaBalanca != 0)
                         {
-                            decimal? resultado = await VerificarBalancaAdicionado(produto, p.quant);
+                            decimal? resultado = await VerificarBalancaAdicionado(produto, prodVenda.quant);
 
                             // The weight goes to the last item in the list, which is the one added
                             // above.
@@ -908,73 +908,73 @@ namespace SylaTro.AutoAtendimento
         /// </summary>
         private String[] PegaCodigoBalanca(String codigo)
         {
-            string[] cd = new string[3];
+            string[] retorno = new string[3];
 
             switch (Program.cfg.tipoBalanca)
             {
                 case 1:
-                    cd[0] = codigo.Substring(0, 6);
+                    retorno[0] = codigo.Substring(0, 6);
                     // Inserting at 3 gives two decimals ("01234" becomes "012,34", which is
                     // 12.34). Every "T" layout does this, and every "P" layout inserts at 2 for
                     // three decimals ("01,234", which is 1.234).
-                    cd[1] = codigo.Substring(7, 5).Insert(3, ",");
-                    cd[2] = "T";
+                    retorno[1] = codigo.Substring(7, 5).Insert(3, ",");
+                    retorno[2] = "T";
                     break;
                 case 2:
-                    cd[0] = codigo.Substring(0, 7);
-                    cd[1] = codigo.Substring(7, 5).Insert(2, ",");
-                    cd[2] = "P";
+                    retorno[0] = codigo.Substring(0, 7);
+                    retorno[1] = codigo.Substring(7, 5).Insert(2, ",");
+                    retorno[2] = "P";
                     break;
                 case 3:
-                    cd[0] = codigo.Substring(0, 5);
-                    cd[1] = codigo.Substring(7, 5).Insert(3, ",");
-                    cd[2] = "T";
+                    retorno[0] = codigo.Substring(0, 5);
+                    retorno[1] = codigo.Substring(7, 5).Insert(3, ",");
+                    retorno[2] = "T";
                     break;
                 case 4:
-                    cd[0] = codigo.Substring(1, 6);
-                    cd[1] = codigo.Substring(7, 5).Insert(3, ",");
-                    cd[2] = "T";
+                    retorno[0] = codigo.Substring(1, 6);
+                    retorno[1] = codigo.Substring(7, 5).Insert(3, ",");
+                    retorno[2] = "T";
                     break;
                 case 5:
-                    cd[0] = codigo.Substring(1, 4);
-                    cd[1] = codigo.Substring(7, 5).Insert(3, ",");
-                    cd[2] = "T";
+                    retorno[0] = codigo.Substring(1, 4);
+                    retorno[1] = codigo.Substring(7, 5).Insert(3, ",");
+                    retorno[2] = "T";
                     break;
                 case 6:
-                    cd[0] = codigo.Substring(1, 5);
-                    cd[1] = codigo.Substring(7, 5).Insert(3, ",");
-                    cd[2] = "T";
+                    retorno[0] = codigo.Substring(1, 5);
+                    retorno[1] = codigo.Substring(7, 5).Insert(3, ",");
+                    retorno[2] = "T";
                     break;
                 case 7:
-                    cd[0] = codigo.Substring(0, 6);
-                    cd[1] = codigo.Substring(7, 5).Insert(2, ",");
-                    cd[2] = "P";
+                    retorno[0] = codigo.Substring(0, 6);
+                    retorno[1] = codigo.Substring(7, 5).Insert(2, ",");
+                    retorno[2] = "P";
                     break;
                 case 8:
-                    cd[0] = codigo.Substring(0, 5);
-                    cd[1] = codigo.Substring(7, 5).Insert(2, ",");
-                    cd[2] = "P";
+                    retorno[0] = codigo.Substring(0, 5);
+                    retorno[1] = codigo.Substring(7, 5).Insert(2, ",");
+                    retorno[2] = "P";
                     break;
                 case 9:
-                    cd[0] = codigo.Substring(1, 5);
-                    cd[1] = codigo.Substring(7, 5).Insert(3, ",");
-                    cd[2] = "T";
+                    retorno[0] = codigo.Substring(1, 5);
+                    retorno[1] = codigo.Substring(7, 5).Insert(3, ",");
+                    retorno[2] = "T";
                     break;
                 case 10:
-                    cd[0] = codigo.Substring(0, 7);
-                    cd[1] = codigo.Substring(7, 5).Insert(3, ",");
-                    cd[2] = "T";
+                    retorno[0] = codigo.Substring(0, 7);
+                    retorno[1] = codigo.Substring(7, 5).Insert(3, ",");
+                    retorno[2] = "T";
                     break;
                 case 11:
-                    cd[0] = codigo.Substring(1, 5);
-                    cd[1] = codigo.Substring(7, 5).Insert(2, ",");
-                    cd[2] = "P";
+                    retorno[0] = codigo.Substring(1, 5);
+                    retorno[1] = codigo.Substring(7, 5).Insert(2, ",");
+                    retorno[2] = "P";
                     break;
                 default:
                     //Tipo de balança não é reconhecido
                     return null;
             }
-            return cd;
+            return retorno;
         }
 
         private void ConfigurarScrollTouchGrid()
@@ -1308,8 +1308,8 @@ namespace SylaTro.AutoAtendimento
                             decimal totSat = Program.cfg.totSat;
                             if (totSat > 0)
                             {
-                                decimal vendas = DAL.VendaDAL.TotalVendasFiscal();
-                                if (vendas < totSat)
+                                decimal totalFiscal = DAL.VendaDAL.TotalVendasFiscal();
+                                if (totalFiscal < totSat)
                                 {
                                     emitir = true;
                                 }
@@ -1407,10 +1407,10 @@ namespace SylaTro.AutoAtendimento
             this.valorAcrescim = 0;
             this.poracre = 0;
 
-            List<Models.Sqlite.TSLV011> prodVenda = GetProdutos(excluidos);
+            List<Models.Sqlite.TSLV011> lista = GetProdutos(excluidos);
             // The subtotal is unit price times quantity for active items, ignoring each item's
             // stored total.
-            this.valorSubtotal += prodVenda.Sum(item => item.unit * item.quant);
+            this.valorSubtotal += lista.Sum(item => item.unit * item.quant);
 
             this.valorTotal = this.valorSubtotal;
 
@@ -1424,7 +1424,7 @@ namespace SylaTro.AutoAtendimento
                 this.valorTotal += this.valorAcrescim;
             }
 
-            this.valorDesc += prodVenda.Sum(x => x.desconto);
+            this.valorDesc += lista.Sum(x => x.desconto);
             // The total discount is the sum of item discounts plus the sale-level discount.
             this.valorDesc += this.desconto;
             this.valorTotal -= this.valorDesc;
