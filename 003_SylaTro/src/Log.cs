@@ -33,7 +33,7 @@ namespace SylaTro
                 string caminho = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, NomeArquivo());
                 // Rotation and append share one static lock across all instances, so one thread
                 // cannot move the file while another appends.
-                lock (_lock) // LOG-04: thread-safe (catch-all em error handlers chama de qualquer thread)
+                lock (_lock) // thread-safe (catch-all em error handlers chama de qualquer thread)
                 {
                     Rotacionar(caminho);
                     string linha = DateTime.Now.ToString("dd/MM/yy HH:mm:ss") + " - " + text + "\n\n";
@@ -46,7 +46,7 @@ namespace SylaTro
             }
         }
 
-        // LOG-01: rotaciona quando ultrapassa o tamanho máximo, mantendo um backup (.old)
+        // rotaciona quando ultrapassa o tamanho máximo, mantendo um backup (.old)
         private static void Rotacionar(string caminho)
         {
             try
