@@ -145,7 +145,7 @@ namespace SylaTro.DAL
 
             // Uses the chosen account's codcc, or the configured default account when none is
             // given.
-            var id2 = InserirTsm002a(new TSM002A
+            var idTransferencia = InserirTsm002a(new TSM002A
             {
                 cont = conta == null ? Program.cfg.conta : conta.codcc,
                 tipo = "C",
@@ -168,7 +168,7 @@ namespace SylaTro.DAL
                     prazo = 0,
                     descricao = mov.descricao,
                     codusu = usuario.id,
-                    seqlanc = id2,
+                    seqlanc = idTransferencia,
                     obs = "TRANSFERENCIA CONTA " + Program.cfg.terminal
                 });
             }
@@ -259,7 +259,7 @@ namespace SylaTro.DAL
                         InserirTsm002e(movimentoValorConferido, tr, conn);
                     }
 
-                    var id2 = InserirTsm002a(new TSM002A
+                    var idTransferencia = InserirTsm002a(new TSM002A
                     {
                         cont = conta == null ? Program.cfg.conta : conta.codcc,
                         tipo = "C",
@@ -280,7 +280,7 @@ namespace SylaTro.DAL
                             valor = mov.valor,
                             prazo = 0,
                             descricao = mov.descricao ?? "",
-                            seqcx = id2
+                            seqcx = idTransferencia
                         }, tr, conn);
                     }
 
@@ -315,20 +315,17 @@ namespace SylaTro.DAL
 
         private static long InserirTsm002a(TSM002A item, SqliteTransaction tr = null, SqliteConnection conn = null)
         {
-            var id = DbUtil_Sqlite.InsertDapper(item, tr, conn);
-            return id;
+            return DbUtil_Sqlite.InsertDapper(item, tr, conn);
         }
 
         private static long InserirTsm002d(TSM002D item)
         {
-            var id = DbUtil_Sqlite.InsertDapper(item);
-            return id;
+            return DbUtil_Sqlite.InsertDapper(item);
         }
 
         private static long InserirTsm002e(TSM002E item, SqliteTransaction tr = null, SqliteConnection conn = null)
         {
-            var id = DbUtil_Sqlite.InsertDapper(item, tr, conn);
-            return id;
+            return DbUtil_Sqlite.InsertDapper(item, tr, conn);
         }
 
         public static TSM002A BuscarMovimentoFechamento(long idCaixa)
@@ -403,10 +400,10 @@ namespace SylaTro.DAL
                 list.Add(new TotCaixa { codigo = f.id, descricao = f.descricao, total = 0, valor = 0 });
             }
             // Unlike the queries below, the float sum is not filtered by terminal.
-            var str_sql1 = @"SELECT COALESCE(SUM(vlr),0) FROM tsm002a WHERE codmov = 2 AND seqcx = @seqcx";
+            var sqlAbertura = @"SELECT COALESCE(SUM(vlr),0) FROM tsm002a WHERE codmov = 2 AND seqcx = @seqcx";
 
-            var vlr1 = DbUtil_Sqlite.ExecuteScalar<decimal>(
-                   str_sql1,
+            var vlrAbertura = DbUtil_Sqlite.ExecuteScalar<decimal>(
+                   sqlAbertura,
                    p =>
                    {
                        p.Parameters.Add("@seqcx", SqliteType.Integer).Value = caixa.id;
@@ -472,7 +469,7 @@ namespace SylaTro.DAL
                 tsm002a.codmov,
                 tsm003b.codigo";
 
-            var movs1 = DbUtil_Sqlite.QueryAuto<MovCaixa>(
+            var recebimentos = DbUtil_Sqlite.QueryAuto<MovCaixa>(
                 sqlRecebimentos,
                 p =>
                 {
@@ -482,13 +479,13 @@ namespace SylaTro.DAL
                     p.Parameters.Add("@tplan", SqliteType.Text).Value = "F";
                 });
 
-            movs.AddRange(movs1);  /// soma arecebimento de prazo recebidos no caixa
+            movs.AddRange(recebimentos);  /// soma arecebimento de prazo recebidos no caixa
             
-            var str_sql3 = @"SELECT COALESCE(SUM(vlr),0) AS vlr FROM tsm002a WHERE seqcx = @seqcx AND tsm002a.cont = @cont 
+            var sqlSuplementos = @"SELECT COALESCE(SUM(vlr),0) AS vlr FROM tsm002a WHERE seqcx = @seqcx AND tsm002a.cont = @cont 
             AND codmov = @codmov";
 
-            var vlr = DbUtil_Sqlite.ExecuteScalar<decimal>(
-            str_sql3,
+            var vlrSuplementos = DbUtil_Sqlite.ExecuteScalar<decimal>(
+            sqlSuplementos,
             p =>
             {
                 p.Parameters.Add("@seqcx", SqliteType.Integer).Value = caixa.id;
@@ -497,12 +494,12 @@ namespace SylaTro.DAL
             });
 
             // Withdrawal details summed per payment code, to be subtracted below.
-            var str_sql4 = @"SELECT SUM(tsm002d.valor) AS vlr, tsm002a.codmov,
+            var sqlSangrias = @"SELECT SUM(tsm002d.valor) AS vlr, tsm002a.codmov,
             tsm002d.codigo, MAX(tsm002d.descricao) AS descricao FROM tsm002a LEFT JOIN
             tsm002d ON tsm002a.id = tsm002d.seqlanc WHERE tsm002a.seqcx = @seqcx AND tsm002a.codmov = @codmov AND tsm002a.cont = @cont GROUP BY tsm002d.codigo";
 
-            var movs2 = DbUtil_Sqlite.QueryAuto<MovCaixa>(
-                str_sql4,
+            var sangrias = DbUtil_Sqlite.QueryAuto<MovCaixa>(
+                sqlSangrias,
                 p =>
                 {
                     p.Parameters.Add("@seqcx", SqliteType.Integer).Value = caixa.id;
@@ -523,8 +520,8 @@ namespace SylaTro.DAL
 
             if (somado)
             {
-                list[dinheiro].total += vlr1;
-                list[dinheiro].total += vlr;
+                list[dinheiro].total += vlrAbertura;
+                list[dinheiro].total += vlrSuplementos;
             }
 
             // Codes missing from the seeded list are appended. An empty description becomes "FORMA
@@ -555,7 +552,7 @@ namespace SylaTro.DAL
 
             if (somado)
             {
-                foreach (MovCaixa item in movs2)
+                foreach (MovCaixa item in sangrias)
                 {
                     var index = list.FindIndex(t => t.codigo == item.codigo);
                     if (index == -1)
@@ -589,7 +586,7 @@ namespace SylaTro.DAL
             List<MovCaixa> list = new List<MovCaixa>();
             terminal = string.IsNullOrWhiteSpace(terminal) ? Program.cfg.terminal : terminal;
 
-            var suprimentos = DbUtil_Sqlite.QueryAuto<MovCaixa>(
+            var aberturas = DbUtil_Sqlite.QueryAuto<MovCaixa>(
                     "SELECT * FROM tsm002a WHERE codmov = 2 AND seqcx = @seqcx",
                     p =>
                     {
@@ -597,11 +594,11 @@ namespace SylaTro.DAL
                     });
 
 
-            list.AddRange(suprimentos);
+            list.AddRange(aberturas);
 
 
 
-            var recebimentos = DbUtil_Sqlite.QueryAuto<MovCaixa>(
+            var suplementos = DbUtil_Sqlite.QueryAuto<MovCaixa>(
                 "SELECT * FROM tsm002a WHERE seqcx = @seqcx AND tsm002a.cont = @cont \n" +
                 "AND codmov = @codmov",
                 p =>
@@ -611,7 +608,7 @@ namespace SylaTro.DAL
                     p.Parameters.Add("@codmov", SqliteType.Integer).Value = 3;
                 });
 
-            list.AddRange(recebimentos);
+            list.AddRange(suplementos);
 
 
             var sangrias = DbUtil_Sqlite.QueryAuto<MovCaixa>(
