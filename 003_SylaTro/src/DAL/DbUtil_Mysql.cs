@@ -191,7 +191,7 @@ namespace SylaTro.DAL
                         var properties = typeof(T).GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
                         while (dr.Read())
                         {
-                            T obj = new T();
+                            T item = new T();
 
                             // hash, exportado and idexportado are never filled from the query,
                             // even when such columns are returned.
@@ -223,7 +223,7 @@ namespace SylaTro.DAL
                                         }
                                         else
                                         {
-                                            prop.SetValue(obj, mySqlDate.GetDateTime());
+                                            prop.SetValue(item, mySqlDate.GetDateTime());
                                         }
                                     }
                                 }
@@ -233,12 +233,12 @@ namespace SylaTro.DAL
                                     {
                                         // The raw provider value is assigned as is. SetValue
                                         // throws if its type does not match the property type.
-                                        prop.SetValue(obj, dr.GetValue(idx));
+                                        prop.SetValue(item, dr.GetValue(idx));
                                     }
                                 }
 
                             }
-                            result.Add(obj);
+                            result.Add(item);
                         }
                     }
                 }
@@ -250,11 +250,11 @@ namespace SylaTro.DAL
         /// Yields consecutive slices of at most nSize items. Example: 450 items with the default
         /// 200 give 200, 200 and 50. An empty list yields nothing.
         /// </summary>
-        public static IEnumerable<List<T>> SplitList<T>(List<T> locations, int nSize = 200)
+        public static IEnumerable<List<T>> SplitList<T>(List<T> items, int nSize = 200)
         {
-            for (int i = 0; i < locations.Count; i += nSize)
+            for (int i = 0; i < items.Count; i += nSize)
             {
-                yield return locations.GetRange(i, Math.Min(nSize, locations.Count - i));
+                yield return items.GetRange(i, Math.Min(nSize, items.Count - i));
             }
         }
 

@@ -340,8 +340,7 @@ namespace SylaTro.DAL
         {
             if (data != null && data is DateTime)
             {
-                var data11 = ((DateTime)data);
-                return data11.ToString("yyyy-MM-dd'T'HH:mm:ss.fff");
+                return ((DateTime)data).ToString("yyyy-MM-dd'T'HH:mm:ss.fff");
             }
             return DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss.fff");
         }
