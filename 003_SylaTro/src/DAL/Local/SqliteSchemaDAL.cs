@@ -159,8 +159,7 @@ namespace SylaTro.DAL.Local
         {
             if (indexers == null)
             {
-                var obj = new SqliteIndexers();
-                indexers = obj.GetIndexers();
+                indexers = new SqliteIndexers().GetIndexers();
             }
             var tableName = GetTableName(type);
             // The id property sorts first so the key leads the CREATE TABLE column list.
