@@ -72,9 +72,8 @@ namespace SylaTro.DAL
 
         public static List<TSLV011> BuscarProdutosTemp()
         {
-            List<TSLV011> produtos = DbUtil_Sqlite.QueryAuto<TSLV011>(
+            return DbUtil_Sqlite.QueryAuto<TSLV011>(
                 "SELECT * FROM tslv011_temp");
-            return produtos;
         }
 
         /// <summary>
@@ -115,12 +114,12 @@ namespace SylaTro.DAL
         public static TSLV010 BuscarVendaId(long id)
         {
             string sql = "SELECT * FROM tslv010 WHERE id = @id";
-            var venda = DbUtil_Sqlite.QueryAuto<TSLV010>(sql, p =>
+            var vendas = DbUtil_Sqlite.QueryAuto<TSLV010>(sql, p =>
                 p.Parameters.Add("@id", Microsoft.Data.Sqlite.SqliteType.Integer).Value = id
             );
 
             // Null when no sale has this id.
-            return venda.Count > 0 ? venda[0] : null;
+            return vendas.Count > 0 ? vendas[0] : null;
         }
 
         /// <summary>
@@ -255,12 +254,12 @@ namespace SylaTro.DAL
                     // A parcelas of zero or less counts as one installment. The last installment
                     // takes the rounding remainder, so the installments sum exactly to valor.
                     // Example: 100.00 in 3 gives 33.33, 33.33, 33.34.
-                    int p = item.parcelas > 0 ? item.parcelas : 1;
-                    decimal valorParcela = Math.Round(item.valor / p, 2);
-                    decimal ajuste = item.valor - (valorParcela * (p - 1));
+                    int parcelas = item.parcelas > 0 ? item.parcelas : 1;
+                    decimal valorParcela = Math.Round(item.valor / parcelas, 2);
+                    decimal ajuste = item.valor - (valorParcela * (parcelas - 1));
                     DateTime vencim = DateTime.Now;
 
-                    for (int i = 0; i < p; i++)
+                    for (int i = 0; i < parcelas; i++)
                     {
                         // Due dates are cumulative. The first is ndia1 days from now and each
                         // later one is ndia days after the previous. Example: ndia1 30 and ndia 30
@@ -280,7 +279,7 @@ namespace SylaTro.DAL
                             recemiss = DateTime.Now,
                             recpreve = vencim,
                             recvenci = vencim,
-                            recvalor = i == p - 1 ? ajuste : valorParcela,
+                            recvalor = i == parcelas - 1 ? ajuste : valorParcela,
                             rectotal = 0,
                             recvalpag = 0,
                             recdatapag = null,
@@ -347,14 +346,14 @@ namespace SylaTro.DAL
         /// Runs on the central MySQL server in one transaction. Comanda headers are set inactive
         /// only when inativaComanda is 0. Empty lists still commit.
         /// </summary>
-        public static void BaixarProdutosComanda(List<long> itens, List<long> itens01)
+        public static void BaixarProdutosComanda(List<long> seqcom02s, List<long> seqcom01s)
         {
             using (var conn = MysqlConnectionFactory.Create())
             {
                 conn.Open();
                 using (var tr = conn.BeginTransaction())
                 {
-                    foreach (var item in itens)
+                    foreach (var item in seqcom02s)
                     {
                         DbUtil_Mysql.ExecuteNonQuery("UPDATE tscom02 SET BAIXA = 'S' WHERE SEQCOM02 = @seqcom02",
                             pr => { pr.Add("@seqcom02", MySqlDbType.Int32).Value = item; }, conn, tr);
@@ -362,7 +361,7 @@ namespace SylaTro.DAL
 
                     if (Program.cfg.inativaComanda == 0)
                     {
-                        foreach (var item in itens01)
+                        foreach (var item in seqcom01s)
                         {
                             DbUtil_Mysql.ExecuteNonQuery("UPDATE tscom01 SET INATIVO = 1 WHERE SEQCOM01 = @seqcom01",
                             pr => { pr.Add("@seqcom01", MySqlDbType.Int32).Value = item; }, conn, tr);
