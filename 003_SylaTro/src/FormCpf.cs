@@ -37,7 +37,6 @@ namespace SylaTro
         /// </summary>
         private void txtValor_KeyPress(object sender, KeyPressEventArgs e)
         {
-            MaskedTextBox maskedTextBox = (MaskedTextBox)sender;
             if (char.IsControl(e.KeyChar))
             {
                 return;
