@@ -149,8 +149,6 @@ namespace SylaTro
 
         private void txtComanda_KeyPress(object sender, KeyPressEventArgs e)
         {
-            var textBox = (TextBox)sender;
-
             // Permite teclas de controle como backspace
             if (char.IsControl(e.KeyChar))
                 return;
@@ -269,10 +267,10 @@ namespace SylaTro
             {
                 // Empty text or a number past the int range fails TryParse and clears the screen
                 // instead of querying.
-                if (int.TryParse(txtComanda.Text, out int buscarComanda))
+                if (int.TryParse(txtComanda.Text, out int numero))
                 {
-                    comanda = buscarComanda;
-                    List<TSCOM02> produtos = ComandaDAL.BuscarProdutosComanda(buscarComanda);
+                    comanda = numero;
+                    List<TSCOM02> produtos = ComandaDAL.BuscarProdutosComanda(numero);
                     ProdutosGrid(produtos);
                     // Focus goes to the grid so the arrow keys and the F-key actions work on its
                     // rows right away.
