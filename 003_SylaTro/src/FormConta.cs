@@ -61,8 +61,8 @@ namespace SylaTro
         /// </summary>
         private void SelectAllTextControl()
         {
-            if (ActiveControl is TextBox textBoxMask)
-                textBoxMask.SelectAll();
+            if (ActiveControl is TextBox textBox)
+                textBox.SelectAll();
         }
         private void Sair()
         {

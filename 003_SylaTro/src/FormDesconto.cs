@@ -91,9 +91,9 @@ namespace SylaTro
         /// </summary>
         private void SelectAllTextControl()
         {
-            if (ActiveControl is TextBox TextBox)
+            if (ActiveControl is TextBox textBox)
             {
-                TextBox.SelectAll();
+                textBox.SelectAll();
             }
         }
         /// <summary>
