@@ -190,12 +190,12 @@ namespace SylaTro
                     {
                         Log("Configurando TEF...");
                         Program.tef = new SiTefClient();
-                        var r = Program.tef.Configure(new SiTefClient.ConfigureArgs(Program.cfg.ipSitef, Program.cfg.lojaSitef, Program.cfg.terminalSitef, $"[ParamsClient=1={Program.empresa.empcnpj};2=00000000000000]"));
-                        if (r != 0)
+                        var retorno = Program.tef.Configure(new SiTefClient.ConfigureArgs(Program.cfg.ipSitef, Program.cfg.lojaSitef, Program.cfg.terminalSitef, $"[ParamsClient=1={Program.empresa.empcnpj};2=00000000000000]"));
+                        if (retorno != SiTefClient.RetSucesso)
                         {
                             InvokeUI(() =>
                             {
-                                MessageBox.Show($"Erro ao configurar TEF: {r}", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                MessageBox.Show($"Erro ao configurar TEF: {retorno}", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             });
                         }
                     }
