@@ -18,7 +18,7 @@ namespace SylaTro
         /// <summary>
         /// Subtotal and discount are shown only. The remaining amount always comes from total.
         /// </summary>
-        decimal subtota, desconto, total;
+        decimal subtotal, desconto, total;
 
         public List<TSLV010B> pagamentos = new List<TSLV010B>();
 
@@ -47,7 +47,7 @@ namespace SylaTro
         {
             InitializeComponent();
             SylaTro.Components.EstiloPdv.Aplicar(this);
-            subtota = subtotal;
+            this.subtotal = subtotal;
             this.desconto = desconto;
             this.total = total;
         }
@@ -94,7 +94,7 @@ namespace SylaTro
         {
             lblValorAberto.Text = CalculaRestante().ToString("C2");
             lblValorDesconto.Text = desconto.ToString("C2");
-            lblValorSubtotal.Text = subtota.ToString("C2");
+            lblValorSubtotal.Text = subtotal.ToString("C2");
             lblValorTotal.Text = total.ToString("C2");
         }
 
@@ -184,12 +184,12 @@ namespace SylaTro
         }
         void RegistraPagamento(decimal valor = 0, long cliprazo = 0, string comprador = "", string obs = "", string obs2 = "")
         {
-            bool ret = true;
+            bool valorValido = true;
             // A zero amount means "read it from the text box". Callers that pass the computed
             // remaining amount skip parsing.
             if (valor == 0)
-                ret = decimal.TryParse(txtValor.Text, out valor);
-            if(!ret)
+                valorValido = decimal.TryParse(txtValor.Text, out valor);
+            if(!valorValido)
             {
                 txtValor.Text = "";
                 txtValor.Focus();
@@ -241,17 +241,17 @@ namespace SylaTro
                         commands.Add("DevolveStringQRCode=1");
                     // When the QR code option is set, this is "{DevolveStringQRCode=1}". Otherwise
                     // it is an empty string.
-                    string data4 = commands.Count > 0 ? "{" + string.Join(";", commands) + "}" : "";
-                    var date1 = DateTime.Now;
-                    fiscal = new Fiscal.SiTefClient.FiscalData(date1.ToString("yyyyMMddHHmmss"), date1.ToString("yyyyMMdd"), date1.ToString("HHmmss"), Program.cfg.terminalSitef, data4);
+                    string parametrosAdicionais = commands.Count > 0 ? "{" + string.Join(";", commands) + "}" : "";
+                    var agora = DateTime.Now;
+                    fiscal = new Fiscal.SiTefClient.FiscalData(agora.ToString("yyyyMMddHHmmss"), agora.ToString("yyyyMMdd"), agora.ToString("HHmmss"), Program.cfg.terminalSitef, parametrosAdicionais);
                 }
                     
-                using (var gpg = new FormTef(formaAtual, valor, fiscal, 0))
+                using (var frm = new FormTef(formaAtual, valor, fiscal, 0))
                 {
-                    gpg.ShowDialog();
+                    frm.ShowDialog();
                     // A declined or cancelled terminal operation drops only this attempt. Earlier
                     // payments stay, and the method must be chosen again.
-                    if(!gpg.aprovado)
+                    if(!frm.aprovado)
                     {
                         txtValor.Text = "";
                         formaAtual = null;
@@ -267,18 +267,18 @@ namespace SylaTro
                         valor = valor,
                         descricao = formaAtual.descricao,
                         troco = 0,
-                        nsu = string.IsNullOrEmpty(gpg.comprovante.nsu) ? "" : gpg.comprovante.nsu,
+                        nsu = string.IsNullOrEmpty(frm.comprovante.nsu) ? "" : frm.comprovante.nsu,
                         cupomtef = fiscal.CupomFiscal,
-                        comprovantecliente  = string.IsNullOrEmpty(gpg.comprovante.cliente) ? "" : gpg.comprovante.cliente,
-                        comprovantecaixa = string.IsNullOrEmpty(gpg.comprovante.caixa) ? "" : gpg.comprovante.caixa,
-                        codautorizacao = string.IsNullOrEmpty(gpg.comprovante.autorizacao) ? "" : gpg.comprovante.autorizacao,
-                        nsusitef = string.IsNullOrEmpty(gpg.comprovante.nsusitef) ? "" : gpg.comprovante.nsusitef,
-                        cnpjcredenciadoranfce = string.IsNullOrEmpty(gpg.comprovante.cnpjCredenciadoraNfce) ? "" : gpg.comprovante.cnpjCredenciadoraNfce,
+                        comprovantecliente  = string.IsNullOrEmpty(frm.comprovante.cliente) ? "" : frm.comprovante.cliente,
+                        comprovantecaixa = string.IsNullOrEmpty(frm.comprovante.caixa) ? "" : frm.comprovante.caixa,
+                        codautorizacao = string.IsNullOrEmpty(frm.comprovante.autorizacao) ? "" : frm.comprovante.autorizacao,
+                        nsusitef = string.IsNullOrEmpty(frm.comprovante.nsusitef) ? "" : frm.comprovante.nsusitef,
+                        cnpjcredenciadoranfce = string.IsNullOrEmpty(frm.comprovante.cnpjCredenciadoraNfce) ? "" : frm.comprovante.cnpjCredenciadoraNfce,
                         cnpjrecebedor = Program.empresa.empcnpj,
-                        autorizacaonfce = string.IsNullOrEmpty(gpg.comprovante.autorizacaoNfce) ? "" : gpg.comprovante.autorizacaoNfce,
-                        bandeiranfce = string.IsNullOrEmpty(gpg.comprovante.bandeiraNfce) ? "" : gpg.comprovante.bandeiraNfce,
-                        bandeiracarteiradigital = string.IsNullOrEmpty(gpg.comprovante.bandeiraCarteiraDigital) ? "" : gpg.comprovante.bandeiraCarteiraDigital,
-                        endtoendid = string.IsNullOrEmpty(gpg.comprovante.endToEndId) ? "" : gpg.comprovante.endToEndId,
+                        autorizacaonfce = string.IsNullOrEmpty(frm.comprovante.autorizacaoNfce) ? "" : frm.comprovante.autorizacaoNfce,
+                        bandeiranfce = string.IsNullOrEmpty(frm.comprovante.bandeiraNfce) ? "" : frm.comprovante.bandeiraNfce,
+                        bandeiracarteiradigital = string.IsNullOrEmpty(frm.comprovante.bandeiraCarteiraDigital) ? "" : frm.comprovante.bandeiraCarteiraDigital,
+                        endtoendid = string.IsNullOrEmpty(frm.comprovante.endToEndId) ? "" : frm.comprovante.endToEndId,
                         fsat = formaAtual.fsat, ndia = formaAtual.ndia1,
                         comprador = comprador,
                         obs = obs,
