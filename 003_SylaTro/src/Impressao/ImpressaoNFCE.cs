@@ -321,10 +321,10 @@ namespace SylaTro.Impressao
                 (descontoTotal * -1).ToString("N2")
                 .PadLeft(NumeroColunas - linhaDescontoTotal.Length, ' ');
 
-            string LinhaValoraPagar = "Valor a Pagar R$";
-            string ValoraPagar =
+            string linhaValorAPagar = "Valor a Pagar R$";
+            string valorAPagarFormatado =
                 venda.liquido.ToString("N2")
-                .PadLeft(NumeroColunas - LinhaValoraPagar.Length, ' ');
+                .PadLeft(NumeroColunas - linhaValorAPagar.Length, ' ');
             decimal totalTroco = 0;
             bytes.AddRange(EscPos.Text("\n"));
             bytes.AddRange(EscPos.Text(linhaValorTotal + valorTotalFormatado));
@@ -333,7 +333,7 @@ namespace SylaTro.Impressao
                 bytes.AddRange(EscPos.Text(linhaDescontoTotal + descontoTotalFormatado));
 
             bytes.AddRange(EscPos.BoldOn);
-            bytes.AddRange(EscPos.Text(LinhaValoraPagar + ValoraPagar));
+            bytes.AddRange(EscPos.Text(linhaValorAPagar + valorAPagarFormatado));
             bytes.AddRange(EscPos.BoldOff);
 
             bytes.AddRange(EscPos.Text("\n"));
@@ -351,7 +351,7 @@ namespace SylaTro.Impressao
                 // Change is summed as an absolute value, so a change stored as negative still
                 // prints positive.
                 if (item.troco != 0)
-                    totalTroco += Math.Abs((decimal)item.troco);
+                    totalTroco += Math.Abs(item.troco);
 
                 string desc = item.descricao ?? string.Empty;
                 string valorPago =
