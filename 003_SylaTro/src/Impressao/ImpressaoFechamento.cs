@@ -417,7 +417,7 @@ namespace SylaTro.Impressao
         /// </summary>
         private static string Ajustar(
             string texto,
-            int tamanho = 48
+            int tamanho = Colunas
         )
         {
             texto = Texto(texto)
