@@ -10,7 +10,7 @@ namespace SylaTro.Impressao
         public static void ResumoComanda(List<TSLV011> produtos, int comanda)
         {
             // Characters per printed line. Every padded row is sized to fill 48.
-            const int line80 = 48;
+            const int colunas = 48;
 
             // data/hora alinhadas
             var now = DateTime.Now;
@@ -22,19 +22,19 @@ namespace SylaTro.Impressao
             bytes.AddRange(EscPos.Init);
             bytes.AddRange(EscPos.Text("\n"));
             // The date is 10 characters, so the time is padded to 38 and ends at column 48.
-            bytes.AddRange(EscPos.Text(data + hora.PadLeft(line80 - data.Length, ' ') + "\n\n"));
+            bytes.AddRange(EscPos.Text(data + hora.PadLeft(colunas - data.Length, ' ') + "\n\n"));
 
             // Título
             bytes.AddRange(EscPos.AlignCenter);
             bytes.AddRange(EscPos.Text("< R E S U M O   C O M A N D A >\n\n"));
             bytes.AddRange(EscPos.AlignLeft);
             bytes.AddRange(EscPos.Text($"Comanda: {comanda}\n"));
-            bytes.AddRange(EscPos.Text(new string('-', line80) + "\n"));
+            bytes.AddRange(EscPos.Text(new string('-', colunas) + "\n"));
 
             var header = $"Descricao            Qtde   Vlr Unit";
-            var header2 = "Vlr Total".PadLeft(line80 - header.Length, ' ');
-            bytes.AddRange(EscPos.Text(header + header2));
-            bytes.AddRange(EscPos.Text(new string('-', line80) + "\n"));
+            var headerTotal = "Vlr Total".PadLeft(colunas - header.Length, ' ');
+            bytes.AddRange(EscPos.Text(header + headerTotal));
+            bytes.AddRange(EscPos.Text(new string('-', colunas) + "\n"));
 
             // Items with the same codprod merge into one line. Quantities and totals are summed,
             // while the description and unit price come from the first item. Two entries of 1 and
@@ -60,12 +60,12 @@ namespace SylaTro.Impressao
                 var qtde = ci.quant.ToString("N3").PadLeft(7);
                 var valUni = ci.unit.ToString("N2").PadLeft(11);
                 var desc = descricao + qtde + valUni;
-                var totalLinha = ci.total.ToString("N2").PadLeft(line80 - desc.Length) ?? "";
+                var totalLinha = ci.total.ToString("N2").PadLeft(colunas - desc.Length) ?? "";
 
                 bytes.AddRange(EscPos.Text(desc + totalLinha + "\n"));
             }
 
-            bytes.AddRange(EscPos.Text(new string('-', line80) + "\n"));
+            bytes.AddRange(EscPos.Text(new string('-', colunas) + "\n"));
 
             // Total geral
             var totalCompra = produtos.Sum(i => i.total);
@@ -75,23 +75,23 @@ namespace SylaTro.Impressao
             // by N2.
             var totalGeral = decimal.Round(totalCompra + acrescimo, 2);
 
-            var label1 = $"Valor Subtotal:";
-            var valueTotal = totalCompra.ToString("N2").PadLeft(line80 - label1.Length, ' ');
+            var rotuloSubtotal = $"Valor Subtotal:";
+            var valueTotal = totalCompra.ToString("N2").PadLeft(colunas - rotuloSubtotal.Length, ' ');
 
             // Padding to 14 and adding the colon makes all three labels 15 characters, so the
             // values line up at the right edge.
-            var label2 = $"Taxa {taxa.ToString("0.##")}%".PadRight(14, '.') + ":";
-            var valueTaxa = acrescimo.ToString("N2").PadLeft(line80 - label1.Length, ' ');
+            var rotuloTaxa = $"Taxa {taxa.ToString("0.##")}%".PadRight(14, '.') + ":";
+            var valueTaxa = acrescimo.ToString("N2").PadLeft(colunas - rotuloSubtotal.Length, ' ');
 
-            var label3 = "Valor Total...:";
-            var valueTotalGeral = totalGeral.ToString("N2").PadLeft(line80 - label3.Length, ' ');
+            var rotuloTotal = "Valor Total...:";
+            var valueTotalGeral = totalGeral.ToString("N2").PadLeft(colunas - rotuloTotal.Length, ' ');
 
             bytes.AddRange(EscPos.Text("\n\n"));
-            bytes.AddRange(EscPos.Text(label1 + valueTotal));
+            bytes.AddRange(EscPos.Text(rotuloSubtotal + valueTotal));
             // The fee line appears only for a positive rate. The total line always prints.
-            if(taxa > 0) { bytes.AddRange(EscPos.Text(label2 + valueTaxa)); }
+            if(taxa > 0) { bytes.AddRange(EscPos.Text(rotuloTaxa + valueTaxa)); }
             bytes.AddRange(EscPos.BoldOn);
-            bytes.AddRange(EscPos.Text(label3 + valueTotalGeral));
+            bytes.AddRange(EscPos.Text(rotuloTotal + valueTotalGeral));
             bytes.AddRange(EscPos.BoldOff);
             // Ten blank lines are fed before the full cut.
             bytes.AddRange(EscPos.FeedLines(10));
