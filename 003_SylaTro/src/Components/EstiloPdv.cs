@@ -182,8 +182,8 @@ namespace SylaTro.Components
             Padding p = f.Padding;
             // Two pixels of Padding keep docked children off the two 1-pixel lines drawn by
             // DesenharContorno.
-            f.Padding = new Padding(Math.Max(p.Left, 2), Math.Max(p.Top, 2),
-                                    Math.Max(p.Right, 2), Math.Max(p.Bottom, 2));
+            f.Padding = new Padding(Math.Max(p.Left, EspessuraBorda), Math.Max(p.Top, EspessuraBorda),
+                                    Math.Max(p.Right, EspessuraBorda), Math.Max(p.Bottom, EspessuraBorda));
 
             // Removing first keeps a single handler when the same form is styled more than once.
             // Removing a handler that was never attached does nothing.
