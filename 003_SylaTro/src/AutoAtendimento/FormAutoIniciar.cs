@@ -15,7 +15,7 @@ namespace SylaTro.AutoAtendimento
     public class FormAutoIniciar : Form
     {
         private readonly SincronizadorPdv sincronizador = new SincronizadorPdv();
-        private System.Windows.Forms.Timer t1;
+        private System.Windows.Forms.Timer relogio;
         private Models.Sqlite.TSM005 caixa;
 
         public FormAutoIniciar()
@@ -34,13 +34,13 @@ namespace SylaTro.AutoAtendimento
 
         private void TimerHora()
         {
-            t1 = new System.Windows.Forms.Timer();
-            t1.Interval = 1000;
-            t1.Tick += T1_Tick;
-            t1.Start();
+            relogio = new System.Windows.Forms.Timer();
+            relogio.Interval = 1000;
+            relogio.Tick += Relogio_Tick;
+            relogio.Start();
         }
 
-        private void T1_Tick(object sender, EventArgs e)
+        private void Relogio_Tick(object sender, EventArgs e)
         {
             lblHora.Text = DateTime.Now.ToString("HH:mm:ss");
         }
@@ -167,8 +167,8 @@ namespace SylaTro.AutoAtendimento
 
         private void FormAutoIniciar_FormClosing(object sender, FormClosingEventArgs e)
         {
-            t1?.Stop();
-            t1?.Dispose();
+            relogio?.Stop();
+            relogio?.Dispose();
             sincronizador.Encerrar();
         }
 
