@@ -85,7 +85,7 @@ namespace SylaTro
       try
       {
         RunResult teste = await Task.Run<RunResult>(() => this.RodarTesteComunicacao111());
-        if (teste.Ret == 0)
+        if (teste.Ret == RetSucesso)
           linhaSitef = "Comunicação com o SiTef: OK";
         else
         {
@@ -109,7 +109,7 @@ namespace SylaTro
       // The receipt number is the current timestamp, e.g. "20240101093000". Finish(true) is called
       // only when the run returned 0.
       RunResult runResult = Program.tef.StartAndRun(111, "0", fiscal, new StepHandler(this.HandlerPadraoTef));
-      if (runResult.Ret == 0)
+      if (runResult.Ret == RetSucesso)
       {
         Program.tef.Finish(true, fiscal);
       }
@@ -133,7 +133,7 @@ namespace SylaTro
             // Each pending item is finished with false using its own receipt, date and time. A
             // failure shows its own message and the loop goes on to the rest.
             int finish = Program.tef.Finish(false, fiscal);
-            if (finish == 0)
+            if (finish == RetSucesso)
             {
               ++sucesso;
             }
@@ -199,7 +199,7 @@ namespace SylaTro
       });
       // On a non-zero return the message is shown and whatever was collected so far is still
       // returned.
-      if (runResult.Ret != 0)
+      if (runResult.Ret != RetSucesso)
       {
         string msg = SiTefReturnCodes.GetMessage(runResult.Ret);
         MessageBox.Show("Erro ao consultar pendências: " + msg);
@@ -214,7 +214,7 @@ namespace SylaTro
       try
       {
         RunResult runResult = await Task.Run<RunResult>(() => this.RodarAdministrativo110()) ;
-        if (runResult.Ret == 0)
+        if (runResult.Ret == RetSucesso)
         {
           MessageBox.Show("Função administrativa TEF finalizada com sucesso.", "TEF", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
@@ -240,7 +240,7 @@ namespace SylaTro
       FiscalData fiscal = new FiscalData(DateTime.Now.ToString("yyyyMMddHHmmss"), DateTime.Now.ToString("yyyyMMdd"), DateTime.Now.ToString("HHmmss"), Program.cfg.terminal);
       // Same pattern as the communication test: Finish(true) only after a zero return.
       RunResult runResult = Program.tef.StartAndRun(110, "0", fiscal, new StepHandler(this.HandlerPadraoTef));
-      if (runResult.Ret == 0)
+      if (runResult.Ret == RetSucesso)
       {
         Program.tef.Finish(true, fiscal);
       }
@@ -253,7 +253,7 @@ namespace SylaTro
       try
       {
         RunResult runResult = await Task.Run<RunResult>(() => this.RodarTef());
-        if (runResult.Ret == 0)
+        if (runResult.Ret == RetSucesso)
         {
           // aprovado is read by the caller after the form closes; it is true only for a zero
           // return.
